@@ -1,0 +1,35 @@
+using UnityEngine;
+
+namespace ThrowIO
+{
+    /// <summary>
+    /// Ring of child particle systems reused round-robin; each Emit takes the next child, so the
+    /// effect never allocates and overwrites the oldest slot once all are used.
+    /// </summary>
+    public class BloodEffect : MonoBehaviour
+    {
+        private ParticleSystem[] particles;
+        private int currentIndex;
+        private ParticleSystem tmp;
+
+        private void Awake()
+        {
+            particles = GetComponentsInChildren<ParticleSystem>();
+        }
+
+        public void Emit(Vector3 position, Vector3 rotation)
+        {
+            // Modulo keeps the index in range; throws if no child ParticleSystem exists since
+            // Length would be zero.
+            tmp = particles[currentIndex % particles.Length];
+            tmp.transform.position = position;
+            // Subtracting 90 on X tilts the emitter so its local up axis lines up with the given
+            // facing.
+            tmp.transform.eulerAngles = rotation - new Vector3(90f, 0f, 0f);
+
+            tmp.Emit(1);
+
+            currentIndex++;
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ThrowIO
+{
+	public class ClickSound : MonoBehaviour
+	{
+		/// <summary>
+		/// Needs a Button on the same object; without one it logs an error and plays no sound.
+		/// </summary>
+		private void Awake()
+		{
+			Button component = GetComponent<Button>();
+			if (component == null)
+			{
+				Debug.LogError("No button component");
+			}
+			else
+			{
+				component.onClick.AddListener(delegate
+				{
+					// Audio may be missing, for example before the core starts, and then the click
+					// is silent.
+					if (Core.Audio != null)
+					{
+						Core.Audio.PlayUI(AudioManager.UISoundType.Click);
+					}
+				});
+			}
+		}
+	}
+}

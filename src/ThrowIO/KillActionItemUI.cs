@@ -1,0 +1,72 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ThrowIO
+{
+	/// <summary>
+	/// One kill feed row that shows either killer, victim and weapon icon, or a colored streak
+	/// message.
+	/// </summary>
+	public class KillActionItemUI : MonoBehaviour
+	{
+		private const int maxNameLength = 15;
+
+		[SerializeField]
+		private Text nameField1;
+
+		[SerializeField]
+		private Text nameField2;
+
+		[SerializeField]
+		private Image weaponImage;
+
+		[SerializeField]
+		private Text streakField;
+
+		public void Show(string name1, string name2, int weaponId)
+		{
+			// Names longer than 15 characters are cut to the first 15.
+			if (name1.Length > maxNameLength)
+			{
+				name1 = name1.Substring(0, maxNameLength);
+			}
+			if (name2.Length > maxNameLength)
+			{
+				name2 = name2.Substring(0, maxNameLength);
+			}
+			// Moving to first sibling puts the newest entry at the top of the layout.
+			base.transform.SetAsFirstSibling();
+			nameField1.enabled = true;
+			nameField2.enabled = true;
+			weaponImage.enabled = true;
+			streakField.enabled = false;
+			nameField1.text = name1;
+			nameField2.text = name2;
+			weaponImage.sprite = Core.WeaponsData.GetView(weaponId).icon;
+			// Toggling off and on restarts the row's enable-driven effects even when it is already
+			// active.
+			base.gameObject.SetActive(value: false);
+			base.gameObject.SetActive(value: true);
+		}
+
+		public void Show(string name, EffectType type)
+		{
+			if (name.Length > maxNameLength)
+			{
+				name = name.Substring(0, maxNameLength);
+			}
+			base.transform.SetAsFirstSibling();
+			nameField1.enabled = false;
+			nameField2.enabled = false;
+			weaponImage.enabled = false;
+			streakField.enabled = true;
+			// The streak_by format takes the streak name, player name and hex RGB color as
+			// arguments 0, 1 and 2.
+			string str = Core.Localization.Get(Core.GameSettings.KillEffects.GetKey(type));
+			Color color = Core.GameSettings.KillEffects.GetColor(type);
+			streakField.text = string.Format(Core.Localization.Get("streak_by"), str, name, ColorUtility.ToHtmlStringRGB(color));
+			base.gameObject.SetActive(value: false);
+			base.gameObject.SetActive(value: true);
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ThrowIO {
+    /// <summary>
+    /// Screen with no logic of its own beyond UIBase show and hide.
+    /// </summary>
+    public class UIArsenal : UIBase {
+
+		public void Init () {
+		}
+
+		public override void Show () {
+            base.Show ();
+		}
+	}
+}

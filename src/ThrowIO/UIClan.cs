@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ThrowIO {
+    /// <summary>
+    /// Screen with no logic of its own beyond UIBase show and hide.
+    /// </summary>
+    public class UIClan : UIBase {
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ThrowIO {
+    public class UIFriends : UIBase {
+    }
+}

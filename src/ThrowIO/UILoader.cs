@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace ThrowIO
+{
+    /// <summary>
+    /// Screen with no behaviour of its own beyond the base class.
+    /// </summary>
+    public class UILoader : UIBase
+    {
+    }
+}
