@@ -44,11 +44,11 @@ public class PoolController : MonoBehaviour {
         }
     }
 
-    public T Get<T>(Transform parent) where T : MonoBehaviour {
+    public T Get<T>(Transform parent = null) where T : MonoBehaviour {
         return Get(parent).GetComponent<T>();
     }
 
-    public GameObject Get(Transform parent) {
+    public GameObject Get(Transform parent = null) {
         GameObject obj = null;
         
         // The loop keeps the last free slot it finds, not the first.

@@ -242,7 +242,7 @@ namespace ThrowIO
             _videoClosed = true;
         }
 
-        public void HandleRewardBasedVideoRewarded(object sender, Reward args)
+        public void HandleRewardBasedVideoRewarded(object sender, GoogleMobileAds.Api.Reward args)
         {
             _videoCompleted = true;
 

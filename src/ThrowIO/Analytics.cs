@@ -16,6 +16,8 @@ namespace ThrowIO
     /// </summary>
     public class Analytics : MonoBehaviour
     {
+        public static class ConnectFailureReason { public const int ConnectionTimeout = 2, JoinRoundTimeout = 3; }
+
         public void PlayerEvent(string name)
         {
             sendEvent(name);

@@ -167,7 +167,7 @@ namespace ThrowIO
 
                 if (appProduct != null)
                 {
-                    Analytics.Transaction(
+                    UnityEngine.Analytics.Analytics.Transaction(
                         args.purchasedProduct.definition.id,
                         args.purchasedProduct.metadata.localizedPrice,
                         args.purchasedProduct.metadata.isoCurrencyCode,

@@ -39,8 +39,8 @@ namespace ThrowIO
 				// rewards list throws here.
 				switch (product.rewards[0].type)
 				{
-				case RewardType.Hard:
-				case RewardType.Soft:
+				case RewardType.MoneyHard:
+				case RewardType.MoneySoft:
 					valueField.text = Utils.NumberWithSpacec(product.rewards[0].number);
 					break;
 				}

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using DataModule;
 using Random = UnityEngine.Random;
 
 namespace ThrowIO

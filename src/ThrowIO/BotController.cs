@@ -1,4 +1,3 @@
-using Core.Views.GameModes;
 using UnityEngine;
 
 namespace ThrowIO
@@ -41,10 +40,10 @@ namespace ThrowIO
             botName = Core.GameData.BotNames.GetRandom() + "#" + UnityEngine.Random.Range(999,9999999);
             
             
-            // In General mode one roll in thirty (value 5) gives an idle bot; other modes always
+            // In IO mode one roll in thirty (value 5) gives an idle bot; other modes always
             // use the battle royale logic.
             var botType = Random.Range(0, 30);
-            if (GameCore.GameMode.Type == Core.Enums.GameMode.General)
+            if (GameCore.GameMode.Type == GameMode.IO)
             {
                 if (botType == 5)
                 {
@@ -83,7 +82,7 @@ namespace ThrowIO
             if (!character.Spawned)
             {
                 // Battle royale bots spawn only once; after dying there they stay unspawned.
-                if(firstSpawn || GameCore.GameMode.Type != Core.Enums.GameMode.BattleRoyale)
+                if(firstSpawn || GameCore.GameMode.Type != GameMode.BattleRoyale)
                 {
                     character.SpawnRandom(firstSpawn);
                     isWaitingForSpawn = false;

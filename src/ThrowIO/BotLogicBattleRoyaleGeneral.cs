@@ -1,4 +1,3 @@
-using Core.Views.GameModes;
 using UnityEngine;
 using UnityEngine.AI;
 

@@ -1,4 +1,3 @@
-using Core.Models;
 using UnityEngine;
 using UnityEngine.AI;
 

@@ -63,14 +63,14 @@ namespace ThrowIO
             // unset.
             switch (TargetGameMode)
             {
-                case GameMode.IO:
+                case ThrowIO.GameMode.IO:
                     {
                         GameMode = gameObject.AddComponent<GameModeIO>();
                         Core.Analytics.GameLoaded("io");
                     }
                     break;
 
-                case GameMode.BattleRoyale:
+                case ThrowIO.GameMode.BattleRoyale:
                     {
                         GameMode = gameObject.AddComponent<GameModeBattleRoyale>();
                         Core.Analytics.GameLoaded("battleroyale");

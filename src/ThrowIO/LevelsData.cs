@@ -1,6 +1,5 @@
 using System;
 using CodeStage.AntiCheat.ObscuredTypes;
-using DataModule;
 using UnityEngine;
 
 namespace ThrowIO

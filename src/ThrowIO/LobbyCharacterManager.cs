@@ -76,7 +76,7 @@ namespace ThrowIO
 			{
 				playerSpawns[placeIndex].SetSkin(skinId);
 				playerSpawns[placeIndex].SetWeapon(weaponId);
-				playerSpawns[placeIndex].SetLobby(active: true);
+				playerSpawns[placeIndex].SetLobby(lobby: true);
 				// Skin clouds play only when switching away from a previously shown skin.
 				if (skinId != currentSkinId && currentSkinId != -1)
 				{

@@ -303,10 +303,11 @@ namespace ThrowIO
         }
 
         /// <summary>
-        /// Subtracts without checking the balance. Call EnoughMoney first.
+        /// Subtracts only when EnoughMoney holds; otherwise changes nothing and returns false.
         /// </summary>
         public bool SpendMoney(MoneyType type, int number)
         {
+            if (!EnoughMoney(type, number)) return false;
             switch (type)
             {
                 case MoneyType.Soft:

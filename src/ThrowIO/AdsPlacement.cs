@@ -1,0 +1,8 @@
+namespace ThrowIO
+{
+    public enum AdsPlacement
+    {
+        rewarded,
+        periodic
+    }
+}

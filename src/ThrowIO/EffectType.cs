@@ -1,0 +1,11 @@
+namespace ThrowIO
+{
+    public enum EffectType
+    {
+        Bullseye,
+        DoubleKill,
+        TripleKill,
+        MegaKill,
+        Butcher
+    }
+}

@@ -1,0 +1,7 @@
+namespace ThrowIO
+{
+    public interface IVibrator
+    {
+        void Vibrate(long milliseconds);
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for Unity's UnityEngine.Bounds: an axis-aligned box by centre and size.
+namespace UnityEngine
+{
+    public struct Bounds
+    {
+        private Vector3 m_Center;
+        private Vector3 m_Extents;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            m_Center = center;
+            m_Extents = size * 0.5f;
+        }
+
+        public Vector3 center
+        {
+            get { return m_Center; }
+            set { m_Center = value; }
+        }
+    }
+}

@@ -1,0 +1,89 @@
+// Stand-in for Unity's UnityEngine.Vector2: a plain 2D vector with Unity's math.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Vector2 : IEquatable<Vector2>
+    {
+        public float x;
+        public float y;
+
+        public Vector2(float x, float y) { this.x = x; this.y = y; }
+
+        public static Vector2 zero => new Vector2(0f, 0f);
+        public static Vector2 one => new Vector2(1f, 1f);
+        public static Vector2 up => new Vector2(0f, 1f);
+        public static Vector2 down => new Vector2(0f, -1f);
+        public static Vector2 left => new Vector2(-1f, 0f);
+        public static Vector2 right => new Vector2(1f, 0f);
+
+        public float magnitude => (float)Math.Sqrt(x * x + y * y);
+        public float sqrMagnitude => x * x + y * y;
+
+        public Vector2 normalized
+        {
+            get { Vector2 v = this; v.Normalize(); return v; }
+        }
+
+        public void Normalize()
+        {
+            float mag = magnitude;
+            if (mag > 1E-05f) this = this / mag;
+            else this = zero;
+        }
+
+        public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
+
+        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
+
+        public static Vector2 ClampMagnitude(Vector2 vector, float maxLength)
+        {
+            if (vector.sqrMagnitude > maxLength * maxLength) return vector.normalized * maxLength;
+            return vector;
+        }
+
+        public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
+        }
+
+        public static float Angle(Vector2 from, Vector2 to)
+        {
+            float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
+            if (denominator < 1E-15f) return 0f;
+            float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
+            return (float)Math.Acos(dot) * Mathf.Rad2Deg;
+        }
+
+        public static float SignedAngle(Vector2 from, Vector2 to)
+        {
+            float unsigned = Angle(from, to);
+            float sign = Mathf.Sign(from.x * to.y - from.y * to.x);
+            return unsigned * sign;
+        }
+
+        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
+        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
+        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
+        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
+        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
+        public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
+        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
+
+        public static bool operator ==(Vector2 lhs, Vector2 rhs) => (lhs - rhs).sqrMagnitude < 9.99999944E-11f;
+        public static bool operator !=(Vector2 lhs, Vector2 rhs) => !(lhs == rhs);
+
+        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
+
+        public bool Equals(Vector2 other) => x.Equals(other.x) && y.Equals(other.y);
+        public override bool Equals(object other) => other is Vector2 v && Equals(v);
+        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
+
+        public override string ToString() =>
+            string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
+    }
+}
