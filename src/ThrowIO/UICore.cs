@@ -45,6 +45,7 @@ namespace ThrowIO
         public UIPopupQuit quit { get; private set; }
         public UIGDPR gdpr { get; private set; }
         public UIAdsLoading loadingAds { get; private set; }
+        public UIPlayer player { get; private set; }
 
         [SerializeField] private Text playerNamesCache;
 
@@ -89,6 +90,7 @@ namespace ThrowIO
             quit = GetComponentInChildren<UIPopupQuit>(true);
             gdpr = GetComponentInChildren<UIGDPR>(true);
             loadingAds = GetComponentInChildren<UIAdsLoading>(true);
+            player = GetComponentInChildren<UIPlayer>(true);
 
             // Only these screens are initialised here; the others are only looked up.
             battle.Init();
@@ -172,6 +174,7 @@ namespace ThrowIO
             info.SetActive(state == UIState.Info);
             moneyButtons.SetActive(state == UIState.Lobby || state == UIState.BankSoft || state == UIState.BankHard || state == UIState.BankFreeItems || state == UIState.Weapons || state == UIState.Skins || state == UIState.GameRewards || state == UIState.Quests);
             playerLevel.SetActive(state == UIState.Lobby);
+            player.SetActive(state == UIState.Player);
 
             back.SetActive(showBack());
         }
@@ -264,6 +267,11 @@ namespace ThrowIO
                         SetState(UIState.Lobby);
                     break;
 
+                case (UIState.Player):
+                    if (!player.BackAction())
+                        SetState(UIState.Lobby);
+                    break;
+
                 case (UIState.ConnectingToGame):
                     // Set before disconnecting so that a join completing late is ignored in
                     // OnJoinedRoom.
@@ -304,9 +312,6 @@ namespace ThrowIO
                     break;
 
                 case (UIState.Game):
-                    break;
-
-                case (UIState.Player):
                     break;
 
                 case (UIState.Disconnected):

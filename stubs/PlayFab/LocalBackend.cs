@@ -1,6 +1,6 @@
 // Stand-in for the PlayFab service itself: a small local backend kept in persistentDataPath/playfab_backend.json.
 //
-// Title configuration (read on each call, missing file = empty):
+// Title configuration, read through Resources.Load<TextAsset> (so under <dataPath>/Resources; missing file = empty):
 // - Resources "PlayFab/TitleData": the title data, a plain JSON object of string values, e.g. {"forced_ads_period": "180"}.
 // - Resources "PlayFab/Statistics": how each statistic is aggregated and reset, e.g.
 //   {"Kills": {"Aggregation": "Sum"}, "KillsDaily": {"Aggregation": "Sum", "Reset": "Day"}, "MaxKills": {"Aggregation": "Max"}}.

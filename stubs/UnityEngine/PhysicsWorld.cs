@@ -55,11 +55,8 @@ namespace UnityEngine
             internal Collider collider;
             internal Rigidbody body;
             internal Shape shape;
-
-            internal bool Dynamic
-            {
-                get { return body != null && !body.isKinematic; }
-            }
+            internal bool hasBody;
+            internal bool dynamic;
         }
 
         // An unordered pair of colliders, compared by reference.
@@ -96,13 +93,29 @@ namespace UnityEngine
         private static HashSet<Pair> s_triggerPairs = new HashSet<Pair>();
         private static HashSet<Pair> s_collisionPairs = new HashSet<Pair>();
 
+        // The colliders and shapes of the last step: raycasts between steps see these (as with Unity's
+        // autoSyncTransforms off).
+        private static List<Entry> s_entries = new List<Entry>();
+
         internal static void Step(float dt)
         {
-            // MovePosition targets are reached at once; velocities are split into sub-steps.
             var bodies = new List<Rigidbody>();
+            var colliders = new List<Collider>();
+            foreach (GameObject go in Engine.LoadedActiveObjects())
+            {
+                foreach (Component c in go.m_components)
+                {
+                    if (c.m_destroyed) continue;
+                    if (c is Collider collider) colliders.Add(collider);
+                    else if (c is Rigidbody body) bodies.Add(body);
+                }
+            }
+
+            // MovePosition targets are reached at once; velocities are split into sub-steps.
+            var movers = new List<Rigidbody>();
             var deltas = new List<Vector3>();
             float maxMove = 0f;
-            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
+            foreach (Rigidbody body in bodies)
             {
                 if (body.m_HasMoveTarget)
                 {
@@ -110,29 +123,33 @@ namespace UnityEngine
                     body.transform.position = body.m_MoveTarget;
                 }
                 if (body.isKinematic || body.velocity == Vector3.zero) continue;
-                bodies.Add(body);
+                movers.Add(body);
                 deltas.Add(body.velocity * dt);
                 maxMove = Mathf.Max(maxMove, (body.velocity * dt).magnitude);
             }
 
             var moving = new List<Entry>();
             var fixedOnes = new List<Entry>();
-            foreach (Collider collider in Object.FindObjectsOfType<Collider>())
+            foreach (Collider collider in colliders)
             {
-                if (!IsLive(collider)) continue;
+                if (!collider.enabled) continue;
                 var entry = new Entry { collider = collider, body = collider.GetComponentInParent<Rigidbody>() };
                 if (!collider.GetShape(out entry.shape)) continue;
-                (entry.body != null ? moving : fixedOnes).Add(entry);
+                entry.hasBody = entry.body != null;
+                entry.dynamic = entry.hasBody && !entry.body.isKinematic;
+                (entry.hasBody ? moving : fixedOnes).Add(entry);
             }
+            s_entries = new List<Entry>(moving);
+            s_entries.AddRange(fixedOnes);
 
             int steps = Mathf.Clamp(Mathf.CeilToInt(maxMove / MaxSubstepMove), 1, MaxSubsteps);
             var contacts = new List<Contact>();
             var seen = new HashSet<Pair>();
             for (int s = 0; s < steps; s++)
             {
-                for (int i = 0; i < bodies.Count; i++)
+                for (int i = 0; i < movers.Count; i++)
                 {
-                    bodies[i].transform.position += deltas[i] / steps;
+                    movers[i].transform.position += deltas[i] / steps;
                 }
                 foreach (Entry entry in moving) entry.collider.GetShape(out entry.shape);
                 for (int i = 0; i < moving.Count; i++)
@@ -152,9 +169,9 @@ namespace UnityEngine
 
         private static void Test(Entry a, Entry b, List<Contact> contacts, HashSet<Pair> seen)
         {
-            if (a.body != null && ReferenceEquals(a.body, b.body)) return;
+            if (a.hasBody && ReferenceEquals(a.body, b.body)) return;
             bool trigger = a.collider.isTrigger || b.collider.isTrigger;
-            if (!trigger && !a.Dynamic && !b.Dynamic) return;
+            if (!trigger && !a.dynamic && !b.dynamic) return;
 
             Vector3 normal, point;
             float depth;
@@ -168,12 +185,12 @@ namespace UnityEngine
             if (trigger) return;
 
             // Push non-kinematic bodies apart; a body against a static or kinematic one takes the whole push.
-            if (a.Dynamic && b.Dynamic)
+            if (a.dynamic && b.dynamic)
             {
                 Push(a, normal * (depth * 0.5f));
                 Push(b, normal * (-depth * 0.5f));
             }
-            else if (a.Dynamic)
+            else if (a.dynamic)
             {
                 Push(a, normal * depth);
             }
@@ -343,13 +360,12 @@ namespace UnityEngine
 
             bool found = false;
             float nearest = maxDistance;
-            foreach (Collider collider in Object.FindObjectsOfType<Collider>())
+            foreach (Entry entry in s_entries)
             {
-                if (!IsLive(collider)) continue;
-                if ((layerMask & (1 << collider.gameObject.layer)) == 0) continue;
+                Collider collider = entry.collider;
                 if (collider.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore) continue;
-                Shape shape;
-                if (!collider.GetShape(out shape)) continue;
+                if (collider == null || (layerMask & (1 << collider.gameObject.layer)) == 0 || !IsLive(collider)) continue;
+                Shape shape = entry.shape;
 
                 float distance;
                 Vector3 normal;

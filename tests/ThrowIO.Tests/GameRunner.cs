@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ThrowIO.Tests
+{
+    // Starts the game as the host does (scene First, frames of 1/60 s) and presses its buttons.
+    public static class GameRunner
+    {
+        public const float Frame = 1f / 60f;
+
+        public static string NewSaveFolder()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "throwio-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        /// <summary>Boots from the First scene into the lobby; the save folder is kept between boots.</summary>
+        public static string Boot(string saveFolder = null)
+        {
+            saveFolder = saveFolder ?? NewSaveFolder();
+            Engine.Reset(AppDomain.CurrentDomain.BaseDirectory, saveFolder);
+            Engine.LoadScene("First");
+            Assert.True(RunUntil(() => Core.UI != null && Core.UI.state == UIState.Lobby, 30f), "the boot never reached the lobby: " + string.Join("\n", Engine.Errors));
+            return saveFolder;
+        }
+
+        public static void Run(float seconds)
+        {
+            for (float t = 0; t < seconds; t += Frame) Engine.Step(Frame);
+        }
+
+        public static bool RunUntil(Func<bool> done, float seconds)
+        {
+            for (float t = 0; t < seconds; t += Frame)
+            {
+                if (done()) return true;
+                Engine.Step(Frame);
+            }
+            return done();
+        }
+
+        public static void Click(string path)
+        {
+            var go = Engine.Find(path);
+            Assert.True(go != null && go.activeInHierarchy, path + " is not on screen");
+            go.GetComponent<Button>().onClick.Invoke();
+            Engine.Step(Frame);
+        }
+    }
+}
