@@ -193,6 +193,7 @@ namespace UnityEngine
                     ctx.pending.Add(new KeyValuePair<Component, JObject>(c, values));
                 }
             }
+            t = go.m_transform; // a "RectTransform" component replaces the Transform
             if (spec["children"] is JArray children)
             {
                 foreach (JToken child in children)

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -25,9 +26,23 @@ namespace ThrowIO.Tests
         {
             saveFolder = saveFolder ?? NewSaveFolder();
             Engine.Reset(AppDomain.CurrentDomain.BaseDirectory, saveFolder);
+            ResetGameStatics();
             Engine.LoadScene("First");
             Assert.True(RunUntil(() => Core.UI != null && Core.UI.state == UIState.Lobby, 30f), "the boot never reached the lobby: " + string.Join("\n", Engine.Errors));
             return saveFolder;
+        }
+
+        /// <summary>Each boot stands for a new launch of the app, so the game's static state starts afresh.</summary>
+        private static void ResetGameStatics()
+        {
+            foreach (var type in typeof(Core).Assembly.GetTypes())
+            {
+                if (type.ContainsGenericParameters) continue;
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!field.IsLiteral && !field.IsInitOnly)
+                        field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                type.TypeInitializer?.Invoke(null, null);
+            }
         }
 
         public static void Run(float seconds)
