@@ -116,15 +116,17 @@ namespace ThrowIO.Tests
         }
 
         [Fact]
-        public void OfflineRoomIsJoined()
+        public void OfflineMatchJoinsARoomWithThePlayerAndItsBots()
         {
             GameRunner.Boot();
-            PhotonNetwork.offlineMode = true;
+            GameRunner.Run(1f);
 
-            Core.Connection.JoinRoom();
+            Core.StartGame(false);
 
-            Assert.True(GameRunner.RunUntil(() => PhotonNetwork.inRoom, 2f));
-            Assert.Equal(UIState.ConnectingToGame, Core.UI.state);
+            Assert.True(GameRunner.RunUntil(() => PhotonNetwork.inRoom && Core.UI.state == UIState.Game, 10f));
+            Assert.True(PhotonNetwork.offlineMode);
+            var characters = Object.FindObjectsOfType<Character>();
+            Assert.Equal(1 + Core.GameSettings.Bots.BotsNumber, characters.Length);
         }
     }
 }
