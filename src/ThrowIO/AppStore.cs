@@ -51,8 +51,10 @@ namespace ThrowIO
 
         public void BuyProductID(string productId)
         {
+            if (!IsInitialized()) return;
             Product p = m_StoreController.products.WithID(productId);
             Core.Analytics.PurchaseEvent(p);
+            m_StoreController.InitiatePurchase(p);
         }
 
         public void RestorePurchases()

@@ -22,11 +22,12 @@ namespace ThrowIO.Tests
         }
 
         /// <summary>Boots from the First scene into the lobby; the save folder is kept between boots.</summary>
-        public static string Boot(string saveFolder = null)
+        public static string Boot(string saveFolder = null, Action beforeStart = null)
         {
             saveFolder = saveFolder ?? NewSaveFolder();
             Engine.Reset(AppDomain.CurrentDomain.BaseDirectory, saveFolder);
             ResetGameStatics();
+            beforeStart?.Invoke();
             Engine.LoadScene("First");
             Assert.True(RunUntil(() => Core.UI != null && Core.UI.state == UIState.Lobby, 30f), "the boot never reached the lobby: " + string.Join("\n", Engine.Errors));
             return saveFolder;
