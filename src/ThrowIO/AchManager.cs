@@ -41,10 +41,12 @@ namespace ThrowIO
 		}
 		public void Init () 
 		{
+			Auth();
 		}
 
 		public void Auth()
 		{
+			Social.localUser.Authenticate(success => Authenticated = success);
 		}
 
 
