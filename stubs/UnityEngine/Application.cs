@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Application, SystemInfo, RuntimePlatform and SystemLanguage:
-// a Linux player (neither the editor nor a phone) whose folders the host or a test sets.
+// a desktop (macOS) player, neither the editor nor a phone, whose folders the host or a test sets.
 using System;
 using System.IO;
 
@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         public static string dataPath => Engine.DataPath;
         public static string persistentDataPath => Engine.PersistentDataPath;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static RuntimePlatform platform => RuntimePlatform.OSXPlayer;
         public static SystemLanguage systemLanguage => Engine.SystemLanguage;
         public static string version => "1.0";
         public static string identifier => "com.example.throwio";
