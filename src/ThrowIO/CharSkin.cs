@@ -94,11 +94,11 @@ namespace ThrowIO
             skinView.transform.localScale = Vector3.one;
             // Searches all children, so the new look has to be the only child that carries an
             // Animator, Renderer or WeaponPivot.
-            _animator = GetComponentInChildren<Animator>();
+            _animator = GetComponentInChildren<Animator>(true);
             // Keeps the animator's state when the look is hidden and shown again through
             // SetActive.
             _animator.keepAnimatorControllerStateOnDisable = true;
-            weaponPivot = GetComponentInChildren<WeaponPivot>();
+            weaponPivot = GetComponentInChildren<WeaponPivot>(true);
             // The true argument lets the search reach inactive children, so rend can be set while
             // the look is hidden.
             rend = GetComponentInChildren<Renderer>(true);
