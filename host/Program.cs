@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -122,7 +123,7 @@ namespace ThrowIO.Host
         // The object must be on screen (active in hierarchy); a press of a control that throws is logged, as the event system does.
         private static GameObject FindShown(string path)
         {
-            GameObject go = Engine.Find(path);
+            GameObject go = Find(path);
             if (go == null)
             {
                 throw new ArgumentException("no object at " + path);
@@ -275,6 +276,41 @@ namespace ThrowIO.Host
             }
         }
 
-        private static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        // List rows are clones of one template with one name: "Name#N" is the N-th child of that name.
+        private static GameObject Find(string path)
+        {
+            GameObject found = null;
+            foreach (string part in path.Trim('/').Split('/'))
+            {
+                int hash = part.LastIndexOf('#');
+                string name = part;
+                if (hash > 0 && int.TryParse(part.Substring(hash + 1), out int n)) name = part.Substring(0, hash);
+                else n = 1;
+                var candidates = new List<Transform>();
+                if (found == null)
+                {
+                    foreach (GameObject root in Engine.RootObjects) candidates.Add(root.transform);
+                }
+                else
+                {
+                    for (int i = 0; i < found.transform.childCount; i++) candidates.Add(found.transform.GetChild(i));
+                }
+                Transform next = candidates.FindAll(c => c.name == name).Skip(n - 1).FirstOrDefault();
+                if (next == null) return null;
+                found = next.gameObject;
+            }
+            return found;
+        }
+
+        private static string PathOf(Transform t)
+        {
+            if (t.parent == null) return t.name;
+            int n = 0;
+            for (int i = 0; i < t.parent.childCount && t.parent.GetChild(i) != t; i++)
+            {
+                if (t.parent.GetChild(i).name == t.name) n++;
+            }
+            return PathOf(t.parent) + "/" + t.name + (n > 0 ? "#" + (n + 1) : "");
+        }
     }
 }

@@ -228,7 +228,7 @@ namespace ThrowIO
 
             yield return null;
             
-            WaitBefore(1.0f, () => { UnityAds.Init(); });
+            WaitBefore(1.0f, () => { UnityAds.Init(); Admob.Init(); });
 
             UI.CachePlayerNames();
 

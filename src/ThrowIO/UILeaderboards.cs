@@ -355,6 +355,8 @@ namespace ThrowIO
         /// </summary>
         private void onLoadError(PlayFabError error, int loadId)
         {
+            if (this.loadId != loadId) return;
+
 			if (error != null)
 			{
 				Debug.LogError(error.GenerateErrorReport());

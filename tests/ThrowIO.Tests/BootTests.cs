@@ -3,13 +3,13 @@ using PlayFab;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static ThrowIO.Tests.GameRunner;
 
 namespace ThrowIO.Tests
 {
     // The start: First loads Preload, the player signs in, and the lobby shows the profile.
     public class BootTests
     {
-        private static string TextAt(string path) => Engine.Find(path).GetComponent<Text>().text;
 
         [Fact]
         public void BootShowsTheLobbyWithThePlayersBalanceAndLevel()

@@ -61,12 +61,19 @@ namespace ThrowIO.Tests
             return done();
         }
 
+        /// <summary>Presses the button, or flips the toggle, at the path, as the host does.</summary>
         public static void Click(string path)
         {
             var go = Engine.Find(path);
             Assert.True(go != null && go.activeInHierarchy, path + " is not on screen");
-            go.GetComponent<Button>().onClick.Invoke();
+            var toggle = go.GetComponent<Toggle>();
+            if (toggle != null) toggle.isOn = !toggle.isOn;
+            else go.GetComponent<Button>().onClick.Invoke();
             Engine.Step(Frame);
         }
+
+        public static bool Shown(string path) => Engine.Find(path).activeInHierarchy;
+
+        public static string TextAt(string path) => Engine.Find(path).GetComponent<Text>().text;
     }
 }

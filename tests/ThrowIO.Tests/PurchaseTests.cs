@@ -7,7 +7,7 @@ namespace ThrowIO.Tests
     public class PurchaseTests
     {
         // Test-only store that takes payment; the stand-in's own store never does.
-        private class PaidStore : StandInStore
+        internal class PaidStore : StandInStore
         {
             protected override void Answer(Product product)
             {
