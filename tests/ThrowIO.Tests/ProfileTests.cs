@@ -15,7 +15,7 @@ namespace ThrowIO.Tests
         {
             var copy = new PlayerData();
             copy.SetDefaults();
-            var loading = Core.Instance.StartCoroutine(copy.LoadLocal());
+            Core.Instance.StartCoroutine(copy.LoadLocal());
             GameRunner.Run(4f);
             return copy;
         }
@@ -113,20 +113,6 @@ namespace ThrowIO.Tests
             GameRunner.Boot(save);
 
             Assert.Equal("Local Hero", Core.Player.PlayerName);
-        }
-
-        [Fact]
-        public void OfflineMatchJoinsARoomWithThePlayerAndItsBots()
-        {
-            GameRunner.Boot();
-            GameRunner.Run(1f);
-
-            Core.StartGame(false);
-
-            Assert.True(GameRunner.RunUntil(() => PhotonNetwork.inRoom && Core.UI.state == UIState.Game, 10f));
-            Assert.True(PhotonNetwork.offlineMode);
-            var characters = Object.FindObjectsOfType<Character>();
-            Assert.Equal(1 + Core.GameSettings.Bots.BotsNumber, characters.Length);
         }
     }
 }

@@ -12,6 +12,16 @@ namespace ThrowIO.Tests
     // The lobby's jobs from its buttons: the player's name, the weapon and skin shops, and real-money purchases.
     public class ShopTests
     {
+        // Test-only store that takes payment; the stand-in's own store never does.
+        private class PaidStore : StandInStore
+        {
+            protected override void Answer(Product product)
+            {
+                IssueReceipt(product);
+                listener.ProcessPurchase(new PurchaseEventArgs(product));
+            }
+        }
+
         private const string WeaponList = "UICore/Weapons/List";
         private const string SkinList = "UICore/Skins/List";
 
@@ -186,7 +196,7 @@ namespace ThrowIO.Tests
         private static string BootReturning(bool paid)
         {
             var save = GameRunner.Boot();
-            GameRunner.Boot(save, paid ? () => UnityPurchasing.StoreFactory = () => new PurchaseTests.PaidStore() : (System.Action)null);
+            GameRunner.Boot(save, paid ? () => UnityPurchasing.StoreFactory = () => new PaidStore() : (System.Action)null);
             GameRunner.Run(1f);
             Assert.True(Shown("UICore/Offer"));
             Assert.True(Shown("UICore/Lobby/NoAdsButton"));
@@ -258,7 +268,7 @@ namespace ThrowIO.Tests
         [Fact]
         public void PaidBuyNowUnlocksTheLevelLockedItem()
         {
-            GameRunner.Boot(beforeStart: () => UnityPurchasing.StoreFactory = () => new PurchaseTests.PaidStore());
+            GameRunner.Boot(beforeStart: () => UnityPurchasing.StoreFactory = () => new PaidStore());
             GameRunner.Run(1f);
 
             Open("WeaponsButton");
