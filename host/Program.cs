@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -123,7 +122,7 @@ namespace ThrowIO.Host
         // The object must be on screen (active in hierarchy); a press of a control that throws is logged, as the event system does.
         private static GameObject FindShown(string path)
         {
-            GameObject go = Find(path);
+            GameObject go = Engine.Find(path);
             if (go == null)
             {
                 throw new ArgumentException("no object at " + path);
@@ -276,32 +275,7 @@ namespace ThrowIO.Host
             }
         }
 
-        // List rows are clones of one template with one name: "Name#N" is the N-th child of that name.
-        private static GameObject Find(string path)
-        {
-            GameObject found = null;
-            foreach (string part in path.Trim('/').Split('/'))
-            {
-                int hash = part.LastIndexOf('#');
-                string name = part;
-                if (hash > 0 && int.TryParse(part.Substring(hash + 1), out int n)) name = part.Substring(0, hash);
-                else n = 1;
-                var candidates = new List<Transform>();
-                if (found == null)
-                {
-                    foreach (GameObject root in Engine.RootObjects) candidates.Add(root.transform);
-                }
-                else
-                {
-                    for (int i = 0; i < found.transform.childCount; i++) candidates.Add(found.transform.GetChild(i));
-                }
-                Transform next = candidates.FindAll(c => c.name == name).Skip(n - 1).FirstOrDefault();
-                if (next == null) return null;
-                found = next.gameObject;
-            }
-            return found;
-        }
-
+        // Same-named siblings get "#N" from the second on, the form Engine.Find reads.
         private static string PathOf(Transform t)
         {
             if (t.parent == null) return t.name;

@@ -198,20 +198,35 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>A GameObject by path from a root of any loaded scene ("Canvas/Lobby/PlayButton"), inactive ones included.</summary>
+        /// <summary>
+        /// A GameObject by path from a root of any loaded scene ("Canvas/Lobby/PlayButton"), inactive ones
+        /// included. Clones of one template share a name, so "Item#2" is the second child of that name.
+        /// </summary>
         public static GameObject Find(string path)
         {
             if (string.IsNullOrEmpty(path)) return null;
-            path = path.Trim('/');
-            int slash = path.IndexOf('/');
-            string first = slash < 0 ? path : path.Substring(0, slash);
-            string rest = slash < 0 ? "" : path.Substring(slash + 1);
+            string[] parts = path.Trim('/').Split('/');
             foreach (GameObject root in RootObjects)
             {
-                if (root.m_name != first) continue;
-                if (rest.Length == 0) return root;
-                Transform t = root.m_transform.Find(rest);
+                if (root.m_name != parts[0]) continue;
+                Transform t = root.m_transform;
+                for (int i = 1; i < parts.Length && t != null; i++)
+                {
+                    if (parts[i].Length > 0) t = NthChild(t, parts[i]);
+                }
                 if (t != null) return t.m_gameObject;
+            }
+            return null;
+        }
+
+        private static Transform NthChild(Transform parent, string part)
+        {
+            int hash = part.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(part.Substring(hash + 1), out int n)) part = part.Substring(0, hash);
+            else n = 1;
+            foreach (Transform child in parent.m_children)
+            {
+                if (!child.m_destroyed && child.m_gameObject.m_name == part && --n == 0) return child;
             }
             return null;
         }
