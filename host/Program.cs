@@ -85,6 +85,9 @@ namespace ThrowIO.Host
                     case "click" when words.Length == 2:
                         Click(words[1]);
                         return;
+                    case "slide" when words.Length == 3:
+                        Slide(words[1], ParseFloat(words[2]));
+                        return;
                     case "type" when words.Length >= 2:
                         string text = line.Substring(line.IndexOf(words[1], command.Length, StringComparison.Ordinal) + words[1].Length).Trim();
                         TypeText(words[1], text);
@@ -105,7 +108,7 @@ namespace ThrowIO.Host
                         Show();
                         return;
                 }
-                Console.WriteLine("Commands: wait SECONDS | click PATH | type PATH TEXT | key NAME | axis NAME X Y | button NAME down|up | show | quit");
+                Console.WriteLine("Commands: wait SECONDS | click PATH | slide PATH VALUE | type PATH TEXT | key NAME | axis NAME X Y | button NAME down|up | show | quit");
             }
             catch (ArgumentException e)
             {
@@ -119,7 +122,7 @@ namespace ThrowIO.Host
 
         private static float ParseFloat(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-        // The object must be on screen (active in hierarchy); a press of a control that throws is logged, as the event system does.
+        // The object must be on screen (active in hierarchy, not faded out); a press of a control that throws is logged, as the event system does.
         private static GameObject FindShown(string path)
         {
             GameObject go = Engine.Find(path);
@@ -131,7 +134,23 @@ namespace ThrowIO.Host
             {
                 throw new ArgumentException(path + " is not shown");
             }
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                if (FadedOut(t.gameObject))
+                {
+                    throw new ArgumentException(path + " is not shown");
+                }
+            }
             return go;
+        }
+
+        // A CanvasGroup at alpha 0 hides its object, unless an animation plays there: a screen's
+        // show animation fades it in, which the headless Animation does not.
+        private static bool FadedOut(GameObject go)
+        {
+            CanvasGroup group = go.GetComponent<CanvasGroup>();
+            Animation animation = go.GetComponent<Animation>();
+            return group != null && group.alpha == 0f && (animation == null || !animation.isPlaying);
         }
 
         private static void Click(string path)
@@ -158,6 +177,29 @@ namespace ThrowIO.Host
                 {
                     toggle.isOn = !toggle.isOn;
                 }
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
+        // Sets the slider's value as a drag to that point would; its onValueChanged fires on a change.
+        private static void Slide(string path, float value)
+        {
+            GameObject go = FindShown(path);
+            Slider slider = go.GetComponent<Slider>();
+            if (slider == null)
+            {
+                throw new ArgumentException(path + " has no Slider");
+            }
+            if (!slider.isActiveAndEnabled || !slider.interactable)
+            {
+                throw new ArgumentException(path + " is not interactable");
+            }
+            try
+            {
+                slider.value = value;
             }
             catch (Exception e)
             {
@@ -237,7 +279,7 @@ namespace ThrowIO.Host
         private static void ShowTree(Transform t, int depth)
         {
             GameObject go = t.gameObject;
-            if (!go.activeInHierarchy)
+            if (!go.activeInHierarchy || FadedOut(go))
             {
                 return;
             }
@@ -268,6 +310,11 @@ namespace ThrowIO.Host
             if (toggle != null && toggle.isActiveAndEnabled)
             {
                 Console.WriteLine(indent + "toggle " + path + (toggle.isOn ? " [on]" : " [off]") + (toggle.interactable ? "" : " (not interactable)"));
+            }
+            Slider slider = go.GetComponent<Slider>();
+            if (slider != null && slider.isActiveAndEnabled)
+            {
+                Console.WriteLine(indent + "slider " + path + " = " + slider.value.ToString(CultureInfo.InvariantCulture) + (slider.interactable ? "" : " (not interactable)"));
             }
             for (int i = 0; i < t.childCount; i++)
             {

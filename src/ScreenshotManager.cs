@@ -1,20 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// Used only by the WeaponsPhotographer dev tool. SetPrefix keeps the file name prefix; Shot does
-/// nothing, as there is no screen to capture headless.
+/// The game's screenshot helper, used only by the WeaponsPhotographer dev tool. Capturing is the
+/// renderer's work, so neither the prefix nor the shot does anything here.
 /// </summary>
 public class ScreenshotManager : MonoBehaviour
 {
-    private string prefix;
-
     public void SetPrefix(string prefix)
     {
-        this.prefix = prefix;
     }
 
     public void Shot()
     {
-        // Does nothing: no screen to capture headless.
     }
 }

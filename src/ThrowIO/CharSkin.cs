@@ -99,8 +99,8 @@ namespace ThrowIO
             // SetActive.
             _animator.keepAnimatorControllerStateOnDisable = true;
             weaponPivot = GetComponentInChildren<WeaponPivot>(true);
-            // The true argument lets the search reach inactive children, so rend can be set while
-            // the look is hidden.
+            // The true arguments here and above let the searches reach inactive children, so the
+            // animator, pivot and rend are found while the look is hidden.
             rend = GetComponentInChildren<Renderer>(true);
             initialized = true;
         }

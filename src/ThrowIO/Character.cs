@@ -415,10 +415,12 @@ namespace ThrowIO
 				SetCharWeapons(bot.data.weapon);
 				chooseWeaponSlot(0);
 				playerName = bot.botName;
+				GameCore.PlayersStats[photonView.viewID].PlayerName = playerName;
 			}
 			playerUI.playerNameField.text = playerName;
 			Transform randomPoint = GameCore.Spawns.GetRandomPoint();
 			t.position = randomPoint.position;
+			lastPosition = t.position;
 			gameExp = 0;
 			gameLevel = 0;
 			health = 1;

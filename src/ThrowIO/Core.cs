@@ -431,6 +431,7 @@ namespace ThrowIO
                 Debug.Log("Connected waitAndStartGame");
                 yield return new WaitForSeconds(0.5f);
                 Quests.ResetOneGameQuests();
+                PUNConnection.ForceDisconnect = false;
                 LoadGameScene(() =>
                 {
                     UI.SetState(UIState.ConnectingToGame);
@@ -439,7 +440,8 @@ namespace ThrowIO
 
                 var joinRoomTimer = 0f;
 
-                while (!PhotonNetwork.inRoom)
+                // Back on the connecting screen sets ForceDisconnect and loads the lobby itself.
+                while (!PhotonNetwork.inRoom && !PUNConnection.ForceDisconnect)
                 {
                     yield return null;
                     joinRoomTimer += UnityEngine.Time.deltaTime;

@@ -17,13 +17,13 @@ namespace ThrowIO
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
-            if (value is ObscuredInt obscuredInt)
+            if (value is ObscuredInt)
             {
-                writer.WriteValue((int)obscuredInt);
+                writer.WriteValue((int)(ObscuredInt)value);
             }
-            else if (value is ObscuredLong obscuredLong)
+            else if (value is ObscuredLong)
             {
-                writer.WriteValue((long)obscuredLong);
+                writer.WriteValue((long)(ObscuredLong)value);
             }
             else
             {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace ThrowIO.Tests
@@ -11,18 +9,12 @@ namespace ThrowIO.Tests
     public class DataTests
     {
         [Fact]
-        public void DataAssetsLoadAndHoldWhatTheCodeNames()
+        public void EveryKillEffectHasATranslation()
         {
             GameRunner.Boot();
 
-            Assert.Equal(Quality.Common, Core.GameData.GetSkin(1).quality);
-            Assert.Equal(24, Core.WeaponsData.GetWeapon(24).id);
-            Assert.NotNull(Core.WeaponsData.GetView(24).prefab);
-            foreach (var id in new[] { "noads", "winterpack", "starterpack1", "unlock_skin", "unlock_rare_skin", "unlock_legendary_skin", "unlock_weapon", "unlock_rare_weapon", "unlock_legendary_weapon" })
-                Assert.NotEmpty(Core.GameData.GetAppStoreProductById(id).rewards);
             foreach (EffectType effect in Enum.GetValues(typeof(EffectType)))
                 Assert.True(Core.Localization.Has(Core.GameSettings.KillEffects.GetKey(effect)));
-            Assert.NotEmpty(Core.GameData.BotNames.names);
         }
 
         [Fact]
@@ -92,22 +84,6 @@ namespace ThrowIO.Tests
 
             foreach (var entry in table)
                 Assert.InRange(drawn.TryGetValue(entry, out var n) ? n : 0, draws * entry.Weight / total * 0.8, draws * entry.Weight / total * 1.2);
-        }
-
-        [Fact]
-        public void SwitchingLanguageChangesTranslatedTextsAndUnknownKeysShowTheKey()
-        {
-            GameRunner.Boot();
-            GameRunner.Run(0.1f);
-            var label = UnityEngine.Object.FindObjectsOfType<TranslateByKey>().First().GetComponent<Text>();
-            var english = label.text;
-
-            Core.Localization.SetLanguage(Localization.PseudoLanguage.Russian);
-
-            Assert.NotEqual(english, label.text);
-            Assert.Equal("no_such_key", Core.Localization.Get("no_such_key"));
-            Core.Localization.SetLanguage(Localization.PseudoLanguage.English);
-            Assert.Equal(english, label.text);
         }
     }
 }

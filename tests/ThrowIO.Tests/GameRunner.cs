@@ -61,14 +61,28 @@ namespace ThrowIO.Tests
             return done();
         }
 
-        /// <summary>Presses the button, or flips the toggle, at the path, as the host does.</summary>
-        public static void Click(string path)
+        private static T Control<T>(string path) where T : Selectable
         {
             var go = Engine.Find(path);
             Assert.True(go != null && go.activeInHierarchy, path + " is not on screen");
-            var toggle = go.GetComponent<Toggle>();
-            if (toggle != null) toggle.isOn = !toggle.isOn;
-            else go.GetComponent<Button>().onClick.Invoke();
+            var control = go.GetComponent<T>();
+            Assert.True(control.isActiveAndEnabled && control.interactable, path + " is not interactable");
+            return control;
+        }
+
+        /// <summary>Presses the button, or flips the toggle, at the path, as the host does.</summary>
+        public static void Click(string path)
+        {
+            var toggle = Engine.Find(path)?.GetComponent<Toggle>();
+            if (toggle != null) Control<Toggle>(path).isOn = !toggle.isOn;
+            else Control<Button>(path).onClick.Invoke();
+            Engine.Step(Frame);
+        }
+
+        /// <summary>Sets the slider at the path as a drag would, as the host's slide does.</summary>
+        public static void Slide(string path, float value)
+        {
+            Control<Slider>(path).value = value;
             Engine.Step(Frame);
         }
 

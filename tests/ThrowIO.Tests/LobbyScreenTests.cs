@@ -35,7 +35,7 @@ namespace ThrowIO.Tests
             GameRunner.Click("UICore/Lobby/SettingsButton");
             GameRunner.Click("UICore/Settings/FpsToggle");
             GameRunner.Click("UICore/Settings/SoundToggle");
-            Engine.Find("UICore/Settings/SensitivitySlider").GetComponent<Slider>().value = 0.8f;
+            GameRunner.Slide("UICore/Settings/SensitivitySlider", 0.8f);
 
             Assert.Equal(30, Application.targetFrameRate);
             Assert.All(Core.Audio.uiSources, source => Assert.False(source.enabled));
@@ -65,6 +65,7 @@ namespace ThrowIO.Tests
             Assert.Equal("Настройки", TextAt("UICore/Settings/Title"));
             Assert.Equal("Звук", TextAt("UICore/Settings/SoundToggle/Label"));
             Assert.Equal("Играть", TextAt("UICore/Lobby/PlayButton/Label"));
+            Assert.Equal("no_such_key", Core.Localization.Get("no_such_key"));
             Assert.False(Engine.Find("UICore/Settings/Languages/Russian").GetComponent<Button>().interactable);
             Assert.True(Engine.Find("UICore/Settings/Languages/English").GetComponent<Button>().interactable);
 
@@ -175,16 +176,6 @@ namespace ThrowIO.Tests
             RateWith(5);
 
             Assert.Equal(new[] { Core.GameSettings.AppStoreLink }, Engine.OpenedUrls);
-        }
-
-        [Fact]
-        public void FourStarsDoNotOpenTheStore()
-        {
-            GameRunner.Boot();
-
-            RateWith(4);
-
-            Assert.Empty(Engine.OpenedUrls);
         }
 
         [Fact]

@@ -75,13 +75,27 @@ namespace ThrowIO.Tests
         }
 
         [Fact]
-        public void AnOnlineJoinThatNeverCompletesFallsBackToAnOfflineMatch()
+        public void BackWhileJoiningReturnsToTheLobbyAndStaysThere()
         {
             OpenModesAndPlay("PlayIOButton", online: true);
             Assert.True(GameRunner.RunUntil(() => Core.UI.state == UIState.ConnectingToGame, 10f));
 
-            // Back while joining drops the connection, so the join never completes and the 4 s watchdog falls back.
             HostInput.PressKey(KeyCode.Escape);
+            GameRunner.Run(6f);
+
+            Assert.Equal(UIState.Lobby, Core.UI.state);
+            Assert.False(PhotonNetwork.inRoom);
+            Assert.Equal(1, PlayerPrefs.GetInt("wuryebxew7t285b674rtvctew", 1));
+        }
+
+        [Fact]
+        public void AJoinTheServerDropsFallsBackToAnOfflineMatch()
+        {
+            OpenModesAndPlay("PlayIOButton", online: true);
+            Assert.True(GameRunner.RunUntil(() => Core.UI.state == UIState.ConnectingToGame, 10f));
+
+            // The connection drops while joining, so the join never completes and the 4 s watchdog falls back.
+            PhotonNetwork.Disconnect();
             GameRunner.Run(0.5f);
             Assert.False(PhotonNetwork.inRoom);
 
@@ -97,6 +111,8 @@ namespace ThrowIO.Tests
         {
             var me = StartMatch("PlayIOButton", online: false, bots: 0);
             var start = me.t.position;
+            GameRunner.Run(0.5f);
+            Assert.Equal(0f, GameCore.MinePlayerStats.MetersRun);
 
             HostInput.SetTouch(0, StickCentre + new Vector2(0f, -1f), Vector2.zero);
             GameRunner.Run(1f);
@@ -295,6 +311,8 @@ namespace ThrowIO.Tests
             Assert.Equal("#8", TextAt("UICore/Game/Leaderboard/PlayerItem/Place"));
             Assert.Equal(me.playerName, TextAt("UICore/Game/Leaderboard/PlayerItem/Name"));
             Assert.Equal(1f, Engine.Find("UICore/Game/Leaderboard/PlayerItem").GetComponent<CanvasGroup>().alpha);
+            Assert.True(GameRunner.RunUntil(() => Enumerable.Range(1, 5).All(i => GameCore.PlayersInRoom.Any(c => c.playerName == TextAt("UICore/Game/Leaderboard/Item" + i + "/Name"))), 3f),
+                "the board names someone who is not in the arena");
         }
 
         [Fact]

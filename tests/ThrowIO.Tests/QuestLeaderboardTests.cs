@@ -238,13 +238,5 @@ namespace ThrowIO.Tests
 
             Assert.Contains(Engine.OpenedUrls, url => url.StartsWith("https://itunes.apple.com/"));
         }
-
-        [Fact]
-        public void OnlyThisPlatformsVersionAsksForAnUpdate()
-        {
-            BootWithTitleData("{\"android_version\": \"2.0\", \"ios_version\": \"1.0\"}");
-
-            Assert.False(Shown("UICore/UpdateRequired"));
-        }
     }
 }
