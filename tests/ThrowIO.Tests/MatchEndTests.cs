@@ -194,6 +194,7 @@ namespace ThrowIO.Tests
             Assert.True(coins > 0);
             long balance = Core.Player.Balance.SoftMoney;
             var exp = TotalExp();
+            var kills = GameCore.MinePlayerStats.Kills;
 
             GameRunner.Click("UICore/GameRewardsIO/HomeButton");
             GameRunner.Click("UICore/GameRewardsIO/HomeButton");
@@ -202,6 +203,10 @@ namespace ThrowIO.Tests
             Assert.Equal(balance + coins, (long)Core.Player.Balance.SoftMoney);
             Assert.Equal(exp + coins, TotalExp());
             Assert.Equal(System.Math.Min(coins, earned.targetNumber), earned.num);
+            // The match's kills were sent to the server's leaderboards, where the player now stands alone.
+            GameRunner.Click("UICore/Lobby/LeaderboardsButton");
+            GameRunner.Run(0.1f);
+            Assert.Equal((Core.Player.PlayerName, Utils.NumberWithSpacec(kills)), (TextAt("UICore/Leaderboards/List/Item(Clone)/Name"), TextAt("UICore/Leaderboards/List/Item(Clone)/Value")));
             Assert.Empty(Engine.Errors);
         }
 
