@@ -26,11 +26,12 @@ namespace ThrowIO.Tests
         // TimeManager.DayUniqId for another day.
         private static long DayId(DateTime day) => long.Parse(day.Year.ToString() + day.Month.ToString() + day.DayOfYear.ToString());
 
-        private static void BootToBank()
+        private static string BootToBank()
         {
-            GameRunner.Boot();
+            var save = GameRunner.Boot();
             GameRunner.Run(1.5f);
             GameRunner.Click("UICore/Lobby/BankButton");
+            return save;
         }
 
         // The buttons re-read the saved timers when the bank opens.
@@ -67,7 +68,7 @@ namespace ThrowIO.Tests
         [Fact]
         public void FreeCoinsWaitTheShortPeriodBetweenAds()
         {
-            BootToBank();
+            var save = BootToBank();
             WatchAdFor("UICore/Bank/FreeCoinsButton");
 
             WatchAdFor("UICore/Bank/FreeCoinsButton");
@@ -78,6 +79,12 @@ namespace ThrowIO.Tests
             ReopenBank();
             Assert.True(Shown("UICore/Bank/FreeCoinsButton/Free"));
             WatchAdFor("UICore/Bank/FreeCoinsButton");
+            Assert.Equal(40L, Soft);
+
+            // A returning player's lobby button shows the same wait, and a tap there pays nothing.
+            GameRunner.Boot(save);
+            Assert.Matches(@"^04m 5\ds$", TextAt("UICore/Lobby/FreeCoinsButton/Timer"));
+            WatchAdFor("UICore/Lobby/FreeCoinsButton");
             Assert.Equal(40L, Soft);
         }
 
