@@ -275,7 +275,7 @@ namespace ThrowIO.Host
             }
         }
 
-        // Depth first over the shown objects: screens (UIBase), their texts, fields and controls, indented by screen.
+        // Depth first over the shown objects: screens (UIBase), their texts, fields, images (with a fill below 1) and controls, indented by screen.
         private static void ShowTree(Transform t, int depth)
         {
             GameObject go = t.gameObject;
@@ -310,6 +310,11 @@ namespace ThrowIO.Host
             if (toggle != null && toggle.isActiveAndEnabled)
             {
                 Console.WriteLine(indent + "toggle " + path + (toggle.isOn ? " [on]" : " [off]") + (toggle.interactable ? "" : " (not interactable)"));
+            }
+            Image image = go.GetComponent<Image>();
+            if (image != null && image.isActiveAndEnabled)
+            {
+                Console.WriteLine(indent + "image  " + path + (image.fillAmount < 1f ? " fill=" + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture) : ""));
             }
             Slider slider = go.GetComponent<Slider>();
             if (slider != null && slider.isActiveAndEnabled)
