@@ -14,7 +14,7 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; private set; }
         public ProductMetadata metadata { get; private set; }
         public bool availableToPurchase { get { return true; } }
-        // Set only when a store hands out a receipt (StandInStore.IssueReceipt).
+        // Set only on payment, which the stand-in's store never makes.
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
     }
@@ -70,8 +70,7 @@ namespace UnityEngine.Purchasing
 
     public class PurchaseEventArgs
     {
-        // Public so that a test's paid store can answer with it (see UnityPurchasing.cs).
-        public PurchaseEventArgs(Product purchasedProduct)
+        internal PurchaseEventArgs(Product purchasedProduct)
         {
             this.purchasedProduct = purchasedProduct;
         }

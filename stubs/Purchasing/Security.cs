@@ -1,7 +1,8 @@
-// Stand-in for Unity IAP's UnityEngine.Purchasing.Security: validates the receipts the stand-in store issues.
+// Stand-in for Unity IAP's UnityEngine.Purchasing.Security: validates a paid purchase's receipt. The stand-in's store
+// pays nothing, so only a receipt a test makes ever passes.
 //
 // A receipt is Unity's unified JSON {"Store", "TransactionID", "Payload"}; here Store is "StandInStore" and Payload
-// is JSON {"productId", "purchaseDate" (round-trip date), "bundleId" (Application.identifier at issue)}.
+// is JSON {"productId", "purchaseDate" (round-trip date), "bundleId" (Application.identifier)}.
 // Anything else (null, malformed, another store, another app) throws IAPSecurityException.
 using System;
 using System.Globalization;
@@ -14,7 +15,7 @@ namespace UnityEngine.Purchasing.Security
 {
     public class CrossPlatformValidator
     {
-        internal const string StoreName = "StandInStore";
+        const string StoreName = "StandInStore";
 
         readonly bool keysMatch;
         readonly string appBundleId;
@@ -57,23 +58,6 @@ namespace UnityEngine.Purchasing.Security
             var settings = new JsonSerializerSettings { DateParseHandling = DateParseHandling.None };
             return JsonConvert.DeserializeObject<JObject>(json, settings)
                 ?? throw new IAPSecurityException("Empty receipt.");
-        }
-
-        internal static string MakeReceipt(string productId, string transactionId, DateTime purchaseDate)
-        {
-            var payload = new JObject
-            {
-                ["productId"] = productId,
-                ["purchaseDate"] = purchaseDate.ToString("o", CultureInfo.InvariantCulture),
-                ["bundleId"] = Application.identifier
-            };
-            var receipt = new JObject
-            {
-                ["Store"] = StoreName,
-                ["TransactionID"] = transactionId,
-                ["Payload"] = payload.ToString(Formatting.None)
-            };
-            return receipt.ToString(Formatting.None);
         }
     }
 

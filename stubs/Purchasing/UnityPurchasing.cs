@@ -1,57 +1,39 @@
-// Stand-in for Unity IAP's UnityEngine.Purchasing entry (UnityPurchasing, ConfigurationBuilder, store interfaces): a local store that never takes payment.
-//
-// Paid purchases (test hook). The store is the public class StandInStore below. Every purchase is
-// answered by its `protected virtual void Answer(Product product)`, which here ALWAYS reports
-// OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined) on a later frame. Nothing in
-// stubs/ or src/ calls IStoreListener.ProcessPurchase, so nothing here ever pays.
-// A test that needs a paid purchase writes, in the test project:
-//     class PaidStore : StandInStore
-//     {
-//         protected override void Answer(Product product)
-//         {
-//             IssueReceipt(product);                                  // the receipt a store hands out on payment
-//             listener.ProcessPurchase(new PurchaseEventArgs(product));
-//         }
-//     }
-//     UnityPurchasing.StoreFactory = () => new PaidStore();   // after Engine.Reset, before the game calls Initialize
-// UnityPurchasing.StoreFactory defaults to `() => new StandInStore()`; Engine.Reset puts that default back, and nothing
-// else in stubs/ or src/ sets it.
+// Stand-in for Unity IAP's UnityEngine.Purchasing entry (UnityPurchasing, ConfigurationBuilder, store interfaces): a local store
+// that lists the game's products and answers every purchase unpaid on a later frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Purchasing.Extension;
-using UnityEngine.Purchasing.Security;
 
 namespace UnityEngine.Purchasing
 {
     public abstract class UnityPurchasing
     {
-        // Makes the store each Initialize talks to. Tests alone may replace it (see the top of this file);
-        // Engine.Reset puts the default back.
-        public static Func<StandInStore> StoreFactory { get; set; } = () => new StandInStore();
-
-        static UnityPurchasing()
-        {
-            Engine.OnReset += () => StoreFactory = () => new StandInStore();
-        }
-
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            var store = StoreFactory();
-            store.Open(listener, builder.products);
+            new StandInStore().Open(listener, builder.products);
         }
     }
 
-    // The stand-in's store: lists the registered products and answers purchases (unpaid, see the top of this file).
-    public class StandInStore : IStoreController, IExtensionProvider
+    // The stand-in's store: lists the registered products and answers every purchase unpaid.
+    internal class StandInStore : IStoreController, IExtensionProvider
     {
+        // The tests' seam (InternalsVisibleTo in Stubs.csproj): when set, it answers purchases instead.
+        // Engine.Reset clears it.
+        internal static Action<IStoreListener, Product> Answer;
+
         // Every product is listed at this price: the stand-in has no store catalogue of its own.
         const decimal Price = 0.99m;
         const string Currency = "USD";
 
         readonly AppleExtensions appleExtensions = new AppleExtensions();
 
-        protected IStoreListener listener { get; private set; }
+        IStoreListener listener;
+
+        static StandInStore()
+        {
+            Engine.OnReset += () => Answer = null;
+        }
 
         public ProductCollection products { get; private set; }
 
@@ -73,27 +55,18 @@ namespace UnityEngine.Purchasing
 
         public void InitiatePurchase(Product product)
         {
-            Engine.Post(() => Answer(product));
+            Engine.Post(() =>
+            {
+                if (Answer != null)
+                    Answer(listener, product);
+                else
+                    listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+            });
         }
 
         public void InitiatePurchase(string productId)
         {
             InitiatePurchase(products.WithID(productId));
-        }
-
-        // The store's answer to a purchase, on a later frame: always unpaid here.
-        protected virtual void Answer(Product product)
-        {
-            listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-        }
-
-        // Gives the product a new transaction id and the receipt that CrossPlatformValidator accepts.
-        // Nothing in stubs/ calls it; only a test's paid Answer does.
-        protected static void IssueReceipt(Product product)
-        {
-            product.transactionID = Guid.NewGuid().ToString("N");
-            product.receipt = CrossPlatformValidator.MakeReceipt(product.definition.id, product.transactionID,
-                DateTime.UtcNow);
         }
 
         public T GetExtension<T>() where T : IStoreExtension

@@ -1,4 +1,7 @@
+using System;
 using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using PlayFab;
 using PlayFab.ClientModels;
 using UnityEngine;
@@ -12,14 +15,24 @@ namespace ThrowIO.Tests
     // The lobby's jobs from its buttons: the player's name, the weapon and skin shops, and real-money purchases.
     public class ShopTests
     {
-        // Test-only store that takes payment; the stand-in's own store never does.
-        private class PaidStore : StandInStore
+        // Answers every purchase paid, as a real store would: a new transaction with the receipt the validator
+        // accepts. The stand-in's own store never pays.
+        private static void Pay(IStoreListener listener, Product product)
         {
-            protected override void Answer(Product product)
+            product.transactionID = Guid.NewGuid().ToString("N");
+            var payload = new JObject
             {
-                IssueReceipt(product);
-                listener.ProcessPurchase(new PurchaseEventArgs(product));
-            }
+                ["productId"] = product.definition.id,
+                ["purchaseDate"] = DateTime.UtcNow.ToString("o"),
+                ["bundleId"] = Application.identifier
+            };
+            product.receipt = new JObject
+            {
+                ["Store"] = "StandInStore",
+                ["TransactionID"] = product.transactionID,
+                ["Payload"] = payload.ToString(Formatting.None)
+            }.ToString(Formatting.None);
+            listener.ProcessPurchase(new PurchaseEventArgs(product));
         }
 
         private const string WeaponList = "UICore/Weapons/List";
@@ -196,7 +209,7 @@ namespace ThrowIO.Tests
         private static string BootReturning(bool paid)
         {
             var save = GameRunner.Boot();
-            GameRunner.Boot(save, paid ? () => UnityPurchasing.StoreFactory = () => new PaidStore() : (System.Action)null);
+            GameRunner.Boot(save, paid ? () => StandInStore.Answer = Pay : (System.Action)null);
             GameRunner.Run(1f);
             Assert.True(Shown("UICore/Offer"));
             Assert.True(Shown("UICore/Lobby/NoAdsButton"));
@@ -268,7 +281,7 @@ namespace ThrowIO.Tests
         [Fact]
         public void PaidBuyNowUnlocksTheLevelLockedItem()
         {
-            GameRunner.Boot(beforeStart: () => UnityPurchasing.StoreFactory = () => new PaidStore());
+            GameRunner.Boot(beforeStart: () => StandInStore.Answer = Pay);
             GameRunner.Run(1f);
 
             Open("WeaponsButton");
