@@ -10,25 +10,21 @@
 //     "tag": "Player",                  default "Untagged"
 //     "layer": "Obstacles",             a name of LayerMask's table, or a number; default 0
 //     "active": false,                  default true
-//     "position": [x, y, z],            local values; "rotation" as Euler degrees [x, y, z]
-//     "rotation": [0, 90, 0],             (or a quaternion [x, y, z, w]); "scale" [x, y, z]
-//     "prefab": "Prefabs/Thing",        optional: start as a copy of that prefab; listed components
-//                                         of a type it already has, and children of a name it already
-//                                         has, set values on those instead of adding new ones
+//     "position": [x, y, z],            local values; "rotation" as Euler degrees [x, y, z],
+//     "rotation": [0, 90, 0],             "scale" [x, y, z]
 //     "components": [ COMPONENT, ... ],
 //     "children": [ OBJECT, ... ]
 //   }
 //   COMPONENT = "TypeName"  or  { "type": "TypeName", "enabled": false, FIELD: VALUE, ... }
 //     TypeName: a full name ("ThrowIO.UICore") or a simple name that is unique among the
 //     UnityEngine.Object types of the loaded assemblies ("UICore", "Rigidbody"). "RectTransform"
-//     turns the object's Transform into one. Values may also go in a nested "fields": { ... }
-//     (for a field named "type" or "enabled").
+//     turns the object's Transform into one.
 //   FIELD: a serialized field (public or [SerializeField], Unity's rules); on the engine's own
 //     stand-in types also a public settable property (e.g. Text "text").
 //   VALUE by the field's type:
 //     numbers, strings, bools as JSON; enums by name ("BattleRoyale", or "A, B" for flags) or number;
-//     Vector2/Vector3 [x, y(, z)] or {"x":..}; Quaternion as Euler [x, y, z] or [x, y, z, w];
-//     Color [r, g, b(, a)] in 0..1 or "#RRGGBB(AA)"; arrays and lists as JSON arrays;
+//     Vector2/Vector3 [x, y(, z)] or {"x":..}; Quaternion as Euler [x, y, z];
+//     Color [r, g, b(, a)] in 0..1; arrays and lists as JSON arrays;
 //     [Serializable] classes and structs as objects of their fields; a type with an implicit
 //     conversion from a number/bool/string (ObscuredInt...) from that JSON value;
 //     a UnityEngine.Object reference as
@@ -97,7 +93,7 @@ namespace UnityEngine
             JToken root = JToken.Parse(File.ReadAllText(file));
             JArray specs = root as JArray ?? root["objects"] as JArray ?? new JArray();
             var ctx = new LoadContext { file = file, roots = new List<GameObject>() };
-            foreach (JToken spec in specs) ctx.roots.Add(BuildObject(spec, null, ctx, null));
+            foreach (JToken spec in specs) ctx.roots.Add(BuildObject(spec, null, ctx));
             ApplyPending(ctx);
             foreach (GameObject go in ctx.roots) go.m_scene = scene;
             return ctx.roots;
@@ -110,7 +106,7 @@ namespace UnityEngine
             if (root is JArray array) spec = array.Count > 0 ? array[0] : new JObject();
             else if (root["objects"] is JArray objects) spec = objects.Count > 0 ? objects[0] : new JObject();
             var ctx = new LoadContext { file = file, roots = new List<GameObject>() };
-            GameObject go = BuildObject(spec, null, ctx, null);
+            GameObject go = BuildObject(spec, null, ctx);
             if (spec["name"] == null) go.m_name = Path.GetFileName(resourcePath);
             go.m_isAsset = true;
             ctx.roots.Add(go);
@@ -132,25 +128,12 @@ namespace UnityEngine
             return so;
         }
 
-        private static GameObject BuildObject(JToken token, Transform parent, LoadContext ctx, GameObject existing)
+        private static GameObject BuildObject(JToken token, Transform parent, LoadContext ctx)
         {
             if (!(token is JObject spec)) throw new FormatException("an object entry must be a JSON object: " + token);
-            GameObject go = existing;
-            bool fromPrefab = existing != null;
-            string prefabPath = (string)spec["prefab"];
-            if (go == null && prefabPath != null)
-            {
-                var prefab = Resources.Load(prefabPath, typeof(GameObject)) as GameObject;
-                if (prefab == null) ctx.Warn("prefab '" + prefabPath + "' not found");
-                else
-                {
-                    go = CloneHierarchy(prefab, new Dictionary<Object, Object>());
-                    fromPrefab = true;
-                }
-            }
-            if (go == null) go = new GameObject("GameObject", (Engine.SceneData)null);
+            var go = new GameObject("GameObject", (Engine.SceneData)null);
             if (spec["name"] != null) go.m_name = (string)spec["name"];
-            if (parent != null && go.m_transform.m_parent == null)
+            if (parent != null)
             {
                 go.m_transform.m_parent = parent;
                 parent.m_children.Add(go.m_transform);
@@ -184,9 +167,7 @@ namespace UnityEngine
                         Debug.LogError(Path.GetFileName(ctx.file) + ": unknown component type '" + typeName + "' on " + go.m_name);
                         continue;
                     }
-                    Component c = null;
-                    if (fromPrefab) c = go.m_components.FirstOrDefault(x => x.GetType() == type);
-                    if (c == null) c = Engine.AddComponent(go, type, false);
+                    Component c = Engine.AddComponent(go, type, false);
                     if (c == null) continue;
                     var values = entry as JObject ?? new JObject();
                     if (values["enabled"] != null && c is Behaviour b) b.m_enabled = (bool)values["enabled"];
@@ -196,16 +177,7 @@ namespace UnityEngine
             t = go.m_transform; // a "RectTransform" component replaces the Transform
             if (spec["children"] is JArray children)
             {
-                foreach (JToken child in children)
-                {
-                    GameObject same = null;
-                    if (fromPrefab && child["name"] != null)
-                    {
-                        string childName = (string)child["name"];
-                        same = t.m_children.Select(x => x.m_gameObject).FirstOrDefault(x => x.m_name == childName);
-                    }
-                    BuildObject(child, t, ctx, same);
-                }
+                foreach (JToken child in children) BuildObject(child, t, ctx);
             }
             return go;
         }
@@ -225,11 +197,6 @@ namespace UnityEngine
             {
                 string key = property.Key;
                 if (componentLevel && (key == "type" || key == "enabled")) continue;
-                if (componentLevel && key == "fields" && property.Value is JObject nested)
-                {
-                    ApplyValues(target, nested, ctx, false);
-                    continue;
-                }
                 PropertyInfo prop = FindStubProperty(type, key);
                 FieldInfo field = prop == null ? SerializedFields(type).FirstOrDefault(f => f.Name == key) : null;
                 if (prop == null && field == null)
@@ -348,15 +315,9 @@ namespace UnityEngine
                     float At(int i, float d) => i < f.Length ? f[i] : d;
                     if (type == typeof(Vector2)) value = new Vector2(At(0, 0), At(1, 0));
                     else if (type == typeof(Vector3)) value = new Vector3(At(0, 0), At(1, 0), At(2, 0));
-                    else if (type == typeof(Quaternion)) value = f.Length == 4 ? new Quaternion(f[0], f[1], f[2], f[3]) : Quaternion.Euler(At(0, 0), At(1, 0), At(2, 0));
+                    else if (type == typeof(Quaternion)) value = Quaternion.Euler(At(0, 0), At(1, 0), At(2, 0));
                     else if (type == typeof(Color)) value = new Color(At(0, 0), At(1, 0), At(2, 0), At(3, 1));
                     else value = new Rect(At(0, 0), At(1, 0), At(2, 0), At(3, 0));
-                    return true;
-                }
-                if (type == typeof(Color) && token.Type == JTokenType.String)
-                {
-                    if (!ColorUtility.TryParseHtmlString((string)token, out Color c)) return false;
-                    value = c;
                     return true;
                 }
                 if (token is JObject fields && !type.IsAbstract && !type.IsInterface)
