@@ -7,16 +7,11 @@ namespace UnityEngine
 {
     public static class Application
     {
-        public static string dataPath => Engine.DataPath;
         public static string persistentDataPath => Engine.PersistentDataPath;
         public static RuntimePlatform platform => RuntimePlatform.OSXPlayer;
         public static SystemLanguage systemLanguage => Engine.SystemLanguage;
         public static string version => "1.0";
         public static string identifier => "com.example.throwio";
-        public static string productName => "ThrowIO";
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
-        public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
 
         /// <summary>No browser here: the URL is recorded in Engine.OpenedUrls.</summary>
@@ -49,53 +44,15 @@ namespace UnityEngine
                 return id;
             }
         }
-
-        public static string deviceModel => "Headless";
-        public static string operatingSystem => "Linux";
     }
 
     public enum RuntimePlatform
     {
         OSXEditor = 0,
         OSXPlayer = 1,
-        WindowsPlayer = 2,
-        OSXWebPlayer = 3,
-        OSXDashboardPlayer = 4,
-        WindowsWebPlayer = 5,
         WindowsEditor = 7,
         IPhonePlayer = 8,
-        PS3 = 9,
-        XBOX360 = 10,
         Android = 11,
-        NaCl = 12,
-        LinuxPlayer = 13,
-        FlashPlayer = 15,
-        LinuxEditor = 16,
-        WebGLPlayer = 17,
-        MetroPlayerX86 = 18,
-        WSAPlayerX86 = 18,
-        MetroPlayerX64 = 19,
-        WSAPlayerX64 = 19,
-        MetroPlayerARM = 20,
-        WSAPlayerARM = 20,
-        WP8Player = 21,
-        BB10Player = 22,
-        BlackBerryPlayer = 22,
-        TizenPlayer = 23,
-        PSP2 = 24,
-        PS4 = 25,
-        PSM = 26,
-        XboxOne = 27,
-        SamsungTVPlayer = 28,
-        WiiU = 30,
-        tvOS = 31,
-        Switch = 32,
-        Lumin = 33,
-        Stadia = 34,
-        CloudRendering = 35,
-        GameCoreXboxSeries = 36,
-        GameCoreXboxOne = 37,
-        PS5 = 38,
     }
 
     public enum SystemLanguage
@@ -118,7 +75,6 @@ namespace UnityEngine
         German = 15,
         Greek = 16,
         Hebrew = 17,
-        Hugarian = 18,
         Hungarian = 18,
         Icelandic = 19,
         Indonesian = 20,

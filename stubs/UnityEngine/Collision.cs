@@ -3,13 +3,7 @@ namespace UnityEngine
 {
     public struct ContactPoint
     {
-        internal Vector3 m_Point;
         internal Vector3 m_Normal;
-
-        public Vector3 point
-        {
-            get { return m_Point; }
-        }
 
         // Points from the other collider towards the receiver.
         public Vector3 normal

@@ -46,9 +46,7 @@ namespace UnityEngine
         internal bool m_isDone;
 
         public bool isDone => m_isDone;
-        public float progress => m_isDone ? 1f : (allowSceneActivation ? 0f : 0.9f);
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
 
         internal void Complete()

@@ -7,22 +7,15 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Write("Log", message, false);
-        public static void Log(object message, Object context) => Write("Log", message, false);
         public static void LogWarning(object message) => Write("Warning", message, false);
-        public static void LogWarning(object message, Object context) => Write("Warning", message, false);
         public static void LogError(object message) => Write("Error", message, true);
-        public static void LogError(object message, Object context) => Write("Error", message, true);
         public static void LogException(Exception exception) => Write("Exception", exception, true);
-        public static void LogException(Exception exception, Object context) => Write("Exception", exception, true);
 
         private static void Write(string kind, object message, bool error)
         {
             string text = message == null ? "Null" : message.ToString();
             if (error) Engine.s_errors.Add(kind + ": " + text);
-            if (error || Engine.LogToConsole)
-            {
-                Console.Error.WriteLine("[" + kind + "] " + text);
-            }
+            Console.Error.WriteLine("[" + kind + "] " + text);
         }
     }
 }

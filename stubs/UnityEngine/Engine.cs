@@ -54,9 +54,6 @@ namespace UnityEngine
         private static bool s_inStep;
         private static double s_fixedAccumulator;
 
-        /// <summary>Log and LogWarning go to standard error only while this is true; errors always do.</summary>
-        public static bool LogToConsole = true;
-
         /// <summary>What Application.systemLanguage reports.</summary>
         public static SystemLanguage SystemLanguage = SystemLanguage.English;
 
@@ -157,7 +154,6 @@ namespace UnityEngine
             {
                 Time.frameCount++;
                 Time.s_unscaledDeltaTime = seconds;
-                Time.s_unscaledTime += seconds;
                 float dt = seconds * Time.timeScale;
                 Time.s_deltaTime = dt;
                 Time.s_time += dt;
@@ -247,9 +243,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Sends OnApplicationPause(paused) to the behaviours of active objects.</summary>
-        public static void SendApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused);
-
         // ================= internal hooks for the other stand-ins =================
 
         internal static SceneData ActiveSceneData => s_activeScene;
@@ -279,19 +272,6 @@ namespace UnityEngine
             return found;
         }
 
-        internal static bool SendMessage(GameObject go, string methodName)
-        {
-            if (go == null || !go.activeInHierarchy) return false;
-            bool found = false;
-            foreach (Component c in go.m_components.ToArray())
-            {
-                if (!(c is MonoBehaviour mb) || mb.m_destroyed || FindMessage(mb.GetType(), methodName, 0) == null) continue;
-                found = true;
-                CallMessage(mb, methodName);
-            }
-            return found;
-        }
-
         /// <summary>Calls methodName(args) on every MonoBehaviour of the active objects of the loaded scenes that declares it.</summary>
         internal static void Broadcast(string methodName, params object[] args)
         {
@@ -303,9 +283,6 @@ namespace UnityEngine
                 if (FindMessage(mb.GetType(), methodName, args.Length) != null) CallMessage(mb, methodName, args);
             }
         }
-
-        /// <summary>A blank stand-in object of the type (Unity's missing art): see SceneFiles.</summary>
-        internal static Object CreatePlaceholder(Type type) => SceneFiles.CreatePlaceholder(type);
 
         /// <summary>The active objects of the loaded scenes and DontDestroyOnLoad (placeholders and assets excluded).</summary>
         internal static IEnumerable<GameObject> LoadedActiveObjects()
@@ -659,17 +636,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine coroutine, IEnumerator routine)
-        {
-            foreach (Coroutine co in s_coroutines)
-            {
-                if (co.m_owner == owner && ((coroutine != null && co == coroutine) || (routine != null && co.m_routine == routine)))
-                {
-                    co.m_done = true;
-                }
-            }
-        }
-
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in s_coroutines)
@@ -776,8 +742,6 @@ namespace UnityEngine
                 RunDestroys();
             }
         }
-
-        internal static IList<SceneData> LoadedScenes => s_loadedScenes;
 
         private static void LoadSceneNow(string name, LoadSceneMode mode, AsyncOperation operation)
         {

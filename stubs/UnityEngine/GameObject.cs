@@ -17,14 +17,7 @@ namespace UnityEngine
         private string m_tag = "Untagged";
         private int m_layer;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, Engine.ActiveSceneData) { }
-
-        public GameObject(string name, params Type[] components) : this(name, Engine.ActiveSceneData)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
 
         /// <summary>Engine use: an object in the given scene, or in limbo (null) while a file or clone is built.</summary>
         internal GameObject(string name, Engine.SceneData scene)
@@ -66,8 +59,6 @@ namespace UnityEngine
             }
         }
 
-        public SceneManagement.Scene scene => new SceneManagement.Scene(RootScene);
-
         internal Engine.SceneData RootScene => m_transform.root.m_gameObject.m_scene;
 
         public void SetActive(bool value)
@@ -105,8 +96,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -115,8 +104,6 @@ namespace UnityEngine
             CollectInChildren(type, includeInactive, list, true);
             return list.Count > 0 ? list[0] : null;
         }
-
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -163,8 +150,6 @@ namespace UnityEngine
         /// <summary>Calls the method on every MonoBehaviour of this object (disabled ones too).</summary>
         public void SendMessage(string methodName, object value) => Engine.SendMessage(this, methodName, value);
 
-        public void SendMessage(string methodName) => Engine.SendMessage(this, methodName);
-
         // ---- finding ----
 
         public static GameObject FindGameObjectWithTag(string tag)
@@ -172,33 +157,6 @@ namespace UnityEngine
             foreach (GameObject go in Engine.LoadedActiveObjects())
             {
                 if (go.m_tag == tag) return go;
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (GameObject go in Engine.LoadedActiveObjects())
-            {
-                if (go.m_tag == tag) list.Add(go);
-            }
-            return list.ToArray();
-        }
-
-        /// <summary>An active object by name, or by path from a root ("Canvas/Lobby").</summary>
-        public static GameObject Find(string name)
-        {
-            if (name.Contains("/"))
-            {
-                GameObject byPath = Engine.Find(name);
-                return byPath != null && byPath.activeInHierarchy ? byPath : null;
-            }
-            foreach (GameObject go in Engine.LoadedActiveObjects())
-            {
-                if (go.m_name == name) return go;
             }
             return null;
         }

@@ -20,26 +20,11 @@ namespace UnityEngine
 
         private int m_Mask;
 
-        public int value
-        {
-            get => m_Mask;
-            set => m_Mask = value;
-        }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
         public static int NameToLayer(string layerName) =>
             layerName != null && layers.TryGetValue(layerName, out int layer) ? layer : -1;
-
-        public static string LayerToName(int layer)
-        {
-            foreach (var pair in layers)
-            {
-                if (pair.Value == layer) return pair.Key;
-            }
-            return "";
-        }
 
         public static int GetMask(params string[] layerNames)
         {

@@ -55,35 +55,11 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        public static Object Instantiate(Object original) =>
-            Engine.CloneObject(original, null, false, null, null, null);
-
-        public static Object Instantiate(Object original, Transform parent) =>
-            Engine.CloneObject(original, parent, false, null, null, null);
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-            Engine.CloneObject(original, parent, instantiateInWorldSpace, null, null, null);
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Engine.CloneObject(original, null, false, position, rotation, null);
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-            Engine.CloneObject(original, parent, false, position, rotation, null);
-
         public static T Instantiate<T>(T original) where T : Object =>
             (T)Engine.CloneObject(original, null, false, null, null, null);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object =>
             (T)Engine.CloneObject(original, parent, false, null, null, null);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Engine.CloneObject(original, parent, worldPositionStays, null, null, null);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Engine.CloneObject(original, null, false, position, rotation, null);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Engine.CloneObject(original, parent, false, position, rotation, null);
 
         // ---- Destroy ----
 
@@ -123,7 +99,5 @@ namespace UnityEngine
             foreach (Object o in Engine.FindLoaded(type)) return o;
             return null;
         }
-
-        public static Object[] FindObjectsOfType(Type type) => new List<Object>(Engine.FindLoaded(type)).ToArray();
     }
 }

@@ -87,7 +87,6 @@ namespace UnityEngine
             internal Pair pair;
             internal bool trigger;
             internal Vector3 normal; // from b towards a
-            internal Vector3 point;
         }
 
         private static HashSet<Pair> s_triggerPairs = new HashSet<Pair>();
@@ -173,14 +172,14 @@ namespace UnityEngine
             bool trigger = a.collider.isTrigger || b.collider.isTrigger;
             if (!trigger && !a.dynamic && !b.dynamic) return;
 
-            Vector3 normal, point;
+            Vector3 normal;
             float depth;
-            if (!Overlap(a.shape, b.shape, out normal, out depth, out point)) return;
+            if (!Overlap(a.shape, b.shape, out normal, out depth)) return;
 
             var pair = new Pair { a = a.collider, b = b.collider };
             if (seen.Add(pair))
             {
-                contacts.Add(new Contact { pair = pair, trigger = trigger, normal = normal, point = point });
+                contacts.Add(new Contact { pair = pair, trigger = trigger, normal = normal });
             }
             if (trigger) return;
 
@@ -222,8 +221,8 @@ namespace UnityEngine
                 {
                     collisions.Add(c.pair);
                     if (s_collisionPairs.Contains(c.pair)) continue;
-                    var toA = new Collision { m_Collider = c.pair.b, m_Contacts = new[] { new ContactPoint { m_Point = c.point, m_Normal = c.normal } } };
-                    var toB = new Collision { m_Collider = c.pair.a, m_Contacts = new[] { new ContactPoint { m_Point = c.point, m_Normal = -c.normal } } };
+                    var toA = new Collision { m_Collider = c.pair.b, m_Contacts = new[] { new ContactPoint { m_Normal = c.normal } } };
+                    var toB = new Collision { m_Collider = c.pair.a, m_Contacts = new[] { new ContactPoint { m_Normal = -c.normal } } };
                     SendPair("OnCollisionEnter", c.pair, toA, toB);
                 }
             }
@@ -254,17 +253,17 @@ namespace UnityEngine
 
         // ---- overlap tests; the normal points from q towards p ----
 
-        private static bool Overlap(Shape p, Shape q, out Vector3 normal, out float depth, out Vector3 point)
+        private static bool Overlap(Shape p, Shape q, out Vector3 normal, out float depth)
         {
-            if (!p.isBox && !q.isBox) return CapsuleCapsule(p, q, out normal, out depth, out point);
-            if (!p.isBox) return CapsuleBox(p, q, out normal, out depth, out point);
+            if (!p.isBox && !q.isBox) return CapsuleCapsule(p, q, out normal, out depth);
+            if (!p.isBox) return CapsuleBox(p, q, out normal, out depth);
             if (!q.isBox)
             {
-                bool hit = CapsuleBox(q, p, out normal, out depth, out point);
+                bool hit = CapsuleBox(q, p, out normal, out depth);
                 normal = -normal;
                 return hit;
             }
-            return BoxBox(p, q, out normal, out depth, out point);
+            return BoxBox(p, q, out normal, out depth);
         }
 
         // Signed gap between the height ranges [a0, a1] and [b0, b1]: positive when a is above b, 0 when they overlap.
@@ -275,37 +274,26 @@ namespace UnityEngine
             return 0f;
         }
 
-        // Height on [b0, b1] nearest to [a0, a1].
-        private static float ContactY(float a0, float a1, float b0, float b1)
-        {
-            if (a0 > b1) return b1;
-            if (a1 < b0) return b0;
-            return (Mathf.Max(a0, b0) + Mathf.Min(a1, b1)) * 0.5f;
-        }
-
-        private static bool CapsuleCapsule(Shape p, Shape q, out Vector3 normal, out float depth, out Vector3 point)
+        private static bool CapsuleCapsule(Shape p, Shape q, out Vector3 normal, out float depth)
         {
             var d = new Vector3(p.bottom.x - q.bottom.x, GapY(p.bottom.y, p.top.y, q.bottom.y, q.top.y), p.bottom.z - q.bottom.z);
             float dist = d.magnitude;
             float reach = p.radius + q.radius;
             normal = dist > 1e-6f ? d / dist : Vector3.right;
             depth = reach - dist;
-            point = new Vector3(q.bottom.x, ContactY(p.bottom.y, p.top.y, q.bottom.y, q.top.y), q.bottom.z) + normal * q.radius;
             return dist < reach;
         }
 
-        private static bool CapsuleBox(Shape c, Shape box, out Vector3 normal, out float depth, out Vector3 point)
+        private static bool CapsuleBox(Shape c, Shape box, out Vector3 normal, out float depth)
         {
             float cx = Mathf.Clamp(c.bottom.x, box.bottom.x, box.top.x);
             float cz = Mathf.Clamp(c.bottom.z, box.bottom.z, box.top.z);
-            float cy = ContactY(c.bottom.y, c.top.y, box.bottom.y, box.top.y);
             var d = new Vector3(c.bottom.x - cx, GapY(c.bottom.y, c.top.y, box.bottom.y, box.top.y), c.bottom.z - cz);
             float dist = d.magnitude;
             if (dist > 1e-6f)
             {
                 normal = d / dist;
                 depth = c.radius - dist;
-                point = new Vector3(cx, cy, cz);
                 return dist < c.radius;
             }
 
@@ -319,25 +307,17 @@ namespace UnityEngine
             }
             normal = sides[best];
             depth = gaps[best] + c.radius;
-            point = new Vector3(c.bottom.x, cy, c.bottom.z) + normal * gaps[best];
             return true;
         }
 
-        private static bool BoxBox(Shape p, Shape q, out Vector3 normal, out float depth, out Vector3 point)
+        private static bool BoxBox(Shape p, Shape q, out Vector3 normal, out float depth)
         {
             normal = Vector3.up;
             depth = float.MaxValue;
-            Vector3 min = Vector3.zero, max = Vector3.zero;
             for (int i = 0; i < 3; i++)
             {
-                min[i] = Mathf.Max(p.bottom[i], q.bottom[i]);
-                max[i] = Mathf.Min(p.top[i], q.top[i]);
-                float overlap = max[i] - min[i];
-                if (overlap <= 0f)
-                {
-                    point = Vector3.zero;
-                    return false;
-                }
+                float overlap = Mathf.Min(p.top[i], q.top[i]) - Mathf.Max(p.bottom[i], q.bottom[i]);
+                if (overlap <= 0f) return false;
                 if (overlap < depth)
                 {
                     depth = overlap;
@@ -345,7 +325,6 @@ namespace UnityEngine
                     normal[i] = p.bottom[i] + p.top[i] >= q.bottom[i] + q.top[i] ? 1f : -1f;
                 }
             }
-            point = (min + max) * 0.5f;
             return true;
         }
 

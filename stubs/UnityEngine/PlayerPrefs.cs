@@ -53,20 +53,14 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue) =>
             values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
 
-        public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) =>
             values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
 
-        public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) =>
             values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
 
         public static void SetInt(string key, int value) { values[key] = value; Write(); }
         public static void SetFloat(string key, float value) { values[key] = value; Write(); }
         public static void SetString(string key, string value) { values[key] = value ?? ""; Write(); }
-
-        public static void DeleteKey(string key) { if (values.Remove(key)) Write(); }
-        public static void DeleteAll() { values.Clear(); Write(); }
-        public static void Save() => Write();
     }
 }

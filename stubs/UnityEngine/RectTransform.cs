@@ -23,18 +23,6 @@ namespace UnityEngine
             set { m_AnchorMax = value; }
         }
 
-        public Vector2 sizeDelta
-        {
-            get { return m_SizeDelta; }
-            set { m_SizeDelta = value; }
-        }
-
-        public Vector2 pivot
-        {
-            get { return m_Pivot; }
-            set { m_Pivot = value; }
-        }
-
         // The pivot's offset from the anchors' reference point; setting it moves localPosition.
         public Vector2 anchoredPosition
         {

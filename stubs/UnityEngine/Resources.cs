@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -20,7 +19,6 @@ namespace UnityEngine
         }
 
         public string text => m_text;
-        public byte[] bytes => Encoding.UTF8.GetBytes(m_text);
         public override string ToString() => m_text;
     }
 
@@ -30,8 +28,6 @@ namespace UnityEngine
         private static readonly string[] s_textExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml", ".html", ".htm", ".yaml" };
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-
-        public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type systemTypeInstance)
         {

@@ -4,7 +4,6 @@ namespace UnityEngine
     public static class Time
     {
         internal static double s_time;
-        internal static double s_unscaledTime;
         internal static double s_fixedTime;
         internal static float s_deltaTime;
         internal static float s_unscaledDeltaTime;
@@ -16,9 +15,6 @@ namespace UnityEngine
         public static float deltaTime => s_inFixedStep ? s_fixedDeltaTime : s_deltaTime;
         public static float unscaledDeltaTime => s_unscaledDeltaTime;
         public static float time => (float)(s_inFixedStep ? s_fixedTime : s_time);
-        public static float unscaledTime => (float)s_unscaledTime;
-        public static float fixedTime => (float)s_fixedTime;
-        public static float realtimeSinceStartup => (float)s_unscaledTime;
         public static int frameCount { get; internal set; }
 
         public static float fixedDeltaTime
@@ -35,7 +31,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            s_time = s_unscaledTime = s_fixedTime = 0;
+            s_time = s_fixedTime = 0;
             s_deltaTime = s_unscaledDeltaTime = 0f;
             s_inFixedStep = false;
             s_fixedDeltaTime = 0.02f;

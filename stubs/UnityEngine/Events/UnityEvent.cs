@@ -28,11 +28,6 @@ namespace UnityEngine.Events
             calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            calls.RemoveAll(c => c.Equals(call));
-        }
-
         public void Invoke()
         {
             // A copy, so listeners added or removed during the call take effect on the next Invoke.

@@ -21,22 +21,7 @@ namespace UnityEngine.SceneManagement
         }
 
         public string name => m_data?.name;
-        public bool isLoaded => m_data != null && m_data.isLoaded;
         public int handle => m_data?.handle ?? 0;
-        public bool IsValid() => m_data != null;
-
-        public GameObject[] GetRootGameObjects()
-        {
-            var roots = new System.Collections.Generic.List<GameObject>();
-            foreach (GameObject go in Engine.s_objects)
-            {
-                if (!go.m_destroyed && go.m_transform.m_parent == null && go.m_scene == m_data) roots.Add(go);
-            }
-            return roots.ToArray();
-        }
-
-        public static bool operator ==(Scene lhs, Scene rhs) => lhs.m_data == rhs.m_data;
-        public static bool operator !=(Scene lhs, Scene rhs) => lhs.m_data != rhs.m_data;
         public override bool Equals(object other) => other is Scene s && s.m_data == m_data;
         public override int GetHashCode() => handle;
     }
@@ -44,8 +29,6 @@ namespace UnityEngine.SceneManagement
     public class SceneManager
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-        public static int sceneCount => Engine.LoadedScenes.Count;
 
         public static Scene GetActiveScene() => new Scene(Engine.ActiveSceneData);
 
