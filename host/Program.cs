@@ -184,19 +184,25 @@ namespace ThrowIO.Host
             }
         }
 
-        // Sets the slider's value as a drag to that point would; its onValueChanged fires on a change.
-        private static void Slide(string path, float value)
+        // The control of that type on a shown object; it must be interactable.
+        private static T ShownControl<T>(string path) where T : Selectable
         {
-            GameObject go = FindShown(path);
-            Slider slider = go.GetComponent<Slider>();
-            if (slider == null)
+            T control = FindShown(path).GetComponent<T>();
+            if (control == null)
             {
-                throw new ArgumentException(path + " has no Slider");
+                throw new ArgumentException(path + " has no " + typeof(T).Name);
             }
-            if (!slider.isActiveAndEnabled || !slider.interactable)
+            if (!control.isActiveAndEnabled || !control.interactable)
             {
                 throw new ArgumentException(path + " is not interactable");
             }
+            return control;
+        }
+
+        // Sets the slider's value as a drag to that point would; its onValueChanged fires on a change.
+        private static void Slide(string path, float value)
+        {
+            Slider slider = ShownControl<Slider>(path);
             try
             {
                 slider.value = value;
@@ -209,16 +215,7 @@ namespace ThrowIO.Host
 
         private static void TypeText(string path, string text)
         {
-            GameObject go = FindShown(path);
-            InputField field = go.GetComponent<InputField>();
-            if (field == null)
-            {
-                throw new ArgumentException(path + " has no InputField");
-            }
-            if (!field.isActiveAndEnabled || !field.interactable)
-            {
-                throw new ArgumentException(path + " is not interactable");
-            }
+            InputField field = ShownControl<InputField>(path);
             field.text = text;
             try
             {
