@@ -1,6 +1,5 @@
-// Stand-in for Google Play Games' GooglePlayGames.PlayGamesPlatform: incremental achievement steps are counted in memory, answered on a later frame.
+// Stand-in for Google Play Games' GooglePlayGames.PlayGamesPlatform: the Social platform itself, so its achievements are the ones Social keeps; answered on a later frame.
 using System;
-using System.Collections.Generic;
 
 namespace GooglePlayGames
 {
@@ -8,25 +7,18 @@ namespace GooglePlayGames
     {
         static readonly PlayGamesPlatform instance = new PlayGamesPlatform();
 
-        readonly Dictionary<string, int> steps = new Dictionary<string, int>();
-
-        static PlayGamesPlatform()
-        {
-            UnityEngine.Engine.OnReset += () => instance.steps.Clear();
-        }
-
         PlayGamesPlatform()
         {
         }
 
         public static PlayGamesPlatform Instance { get { return instance; } }
 
+        // The steps that unlock an incremental achievement are set in the Play Games console, which
+        // can't be had here: an increment enters the achievement in Social's list as begun, and only
+        // a report of 100 completes it.
         public void IncrementAchievement(string achievementID, int steps, Action<bool> callback)
         {
-            int old;
-            this.steps.TryGetValue(achievementID, out old);
-            this.steps[achievementID] = old + steps;
-            UnityEngine.Engine.Post(() => callback?.Invoke(true));
+            UnityEngine.Social.ReportProgress(achievementID, 0.0, callback);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Social: a local platform; sign-in succeeds, achievement progress is kept in memory, answers come on a later frame.
+// Stand-in for Unity's UnityEngine.Social: a local platform, which Play Games is; sign-in succeeds, achievement progress (also Play Games' increments) is kept in memory in one list, answers come on a later frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -22,6 +22,8 @@ namespace ThrowIO.Tests
             Assert.True(PlayFabClientAPI.IsClientLoggedIn());
             Assert.Equal(Utils.NumberWithSpacec(1500), TextAt("UICore/MoneyButtons/CoinsButton/Value"));
             Assert.Equal("Lv 1", TextAt("UICore/PlayerLevel/PlayerLevelButton/Level"));
+            // Signed in to the achievements platform at start, so the lobby offers its button.
+            Assert.True(Engine.Find("UICore/Lobby/AchievementsButton").activeSelf);
             Assert.Empty(Engine.Errors);
         }
 

@@ -216,6 +216,14 @@ namespace ThrowIO.Tests
             GameRunner.Run(6.5f);
             bots[2].ApplyDamage(bots[2].health, me, false, false, false, false);
             Assert.NotEqual(Core.Localization.Get("triple_kill"), TextAt("UICore/Game/KillStreakEffect/Banner/Text"));
+
+            // Back in the lobby the achievements progress counts the double kill done, out of it and the three tiers each of kills, coins and games begun.
+            me.Suicide();
+            Assert.True(GameRunner.RunUntil(() => Core.UI.state == UIState.GameRewards, 10f));
+            GameRunner.Click("UICore/GameRewardsIO/HomeButton");
+            Assert.True(GameRunner.RunUntil(() => Core.UI.state == UIState.Lobby, 2f));
+            GameRunner.Run(0.2f);
+            Assert.Equal("1/10", TextAt("UICore/Lobby/AchievementsButton/Progress"));
         }
 
         // --- Bonuses and experience ---
