@@ -241,9 +241,13 @@ namespace ThrowIO.Tests
 
             var nearest = Object.FindObjectsOfType<Transform>().Where(t => t.name.StartsWith("Point") && t.parent == null)
                 .OrderBy(t => (t.position - me.transform.position).sqrMagnitude).First();
-            var way = nearest.position - me.transform.position;
-            HostInput.SetTouch(0, StickCentre + new Vector2(way.x, way.z).normalized, Vector2.zero);
-            Assert.True(GameRunner.RunUntil(() => stats.TakenBottles > bottlesBefore, 5f), "no bonus was picked up");
+            // The stick is kept pointing at the bonus while the player turns and walks, as a finger would.
+            Assert.True(GameRunner.RunUntil(() =>
+            {
+                var way = nearest.position - me.transform.position;
+                HostInput.SetTouch(0, StickCentre + new Vector2(way.x, way.z).normalized, Vector2.zero);
+                return stats.TakenBottles > bottlesBefore;
+            }, 5f), "no bonus was picked up");
             HostInput.ReleaseTouch(0);
 
             Assert.Equal(5 * stats.TakenBottles, me.gameExp);
