@@ -232,6 +232,14 @@ namespace ThrowIO.Tests
             GameRunner.Run(6.5f);
             bots[2].ApplyDamage(bots[2].health, me, false, false, false, false);
             Assert.NotEqual(Core.Localization.Get("triple_kill"), TextAt("UICore/Game/KillStreakEffect/Banner/Text"));
+
+            // Back in the lobby the achievements progress counts the double kill done, out of it and the three tiers each of kills, coins and games begun.
+            me.Suicide();
+            Assert.True(GameRunner.RunUntil(() => Core.UI.state == UIState.GameRewards, 10f));
+            GameRunner.Click("UICore/GameRewardsIO/HomeButton");
+            Assert.True(GameRunner.RunUntil(() => Core.UI.state == UIState.Lobby, 2f));
+            GameRunner.Run(0.2f);
+            Assert.Equal("1/10", TextAt("UICore/Lobby/AchievementsButton/Progress"));
         }
 
         // --- Bonuses and experience ---
@@ -249,9 +257,13 @@ namespace ThrowIO.Tests
 
             var nearest = Object.FindObjectsOfType<Transform>().Where(t => t.name.StartsWith("Point") && t.parent == null)
                 .OrderBy(t => (t.position - me.transform.position).sqrMagnitude).First();
-            var way = nearest.position - me.transform.position;
-            HostInput.SetTouch(0, StickCentre + new Vector2(way.x, way.z).normalized, Vector2.zero);
-            Assert.True(GameRunner.RunUntil(() => stats.TakenBottles > bottlesBefore, 5f), "no bonus was picked up");
+            // The stick is kept pointing at the bonus while the player turns and walks, as a finger would.
+            Assert.True(GameRunner.RunUntil(() =>
+            {
+                var way = nearest.position - me.transform.position;
+                HostInput.SetTouch(0, StickCentre + new Vector2(way.x, way.z).normalized, Vector2.zero);
+                return stats.TakenBottles > bottlesBefore;
+            }, 5f), "no bonus was picked up");
             HostInput.ReleaseTouch(0);
 
             Assert.Equal(5 * stats.TakenBottles, me.gameExp);
