@@ -41,6 +41,9 @@ public class GlobalEvents : MonoBehaviour {
         if (onLateUpdate != null) {
             onLateUpdate ();
         }
+        if (onLateUpdateDelta != null) {
+            onLateUpdateDelta (Time.deltaTime);
+        }
     }
  
     void FixedUpdate() {

@@ -22,7 +22,7 @@ public class WeaponsPivotInsert : MonoBehaviour {
                 instance.transform.SetParent(templ.transform);
                 instance.transform.localPosition = Vector3.zero;
                 instance.transform.localRotation = Quaternion.identity;
-                instance.transform.localScale = Vector3.zero;
+                instance.transform.localScale = Vector3.one;
             }
         }
     }

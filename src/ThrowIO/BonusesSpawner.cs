@@ -86,12 +86,12 @@ namespace ThrowIO
             origin.z = Random.Range(minz, maxz+1);
             
             // Odd coordinates are bumped to the next even one, so pickups sit on a two-unit
-            // lattice; at an odd max this can step one past maxx.
+            // lattice; an odd max steps down instead, so the cell stays inside the bounds.
             if (origin.x % 2f != 0f)
-                origin.x++;
+                origin.x += origin.x < maxx ? 1f : -1f;
             
             if (origin.z % 2f != 0f)
-                origin.z++;
+                origin.z += origin.z < maxz ? 1f : -1f;
 
 
             Vector3 randomOffset = new Vector3(Random.Range(-0.8f, 0.8f), 0f, Random.Range(-0.8f, 0.8f));

@@ -77,7 +77,7 @@ namespace ThrowIO
                // 25 a lock-3 weapon is excluded.
                if(level <= 20 || data.levelLock >= 10)
                {
-                  // Bots never get the weapon the player currently holds.
+                  // Bots get the weapon the player currently holds only when no other is left.
                   if(data.id != (int) Core.Player.CurrentWeapon)
                   {
                      available.Add(data.id);
@@ -86,7 +86,10 @@ namespace ThrowIO
             }
          }
 
-         // Throws when every weapon was filtered out.
+         if (available.Count == 0)
+         {
+            available.Add((int) Core.Player.CurrentWeapon);
+         }
          return available[Random.Range(0, available.Count)];
       }
    }

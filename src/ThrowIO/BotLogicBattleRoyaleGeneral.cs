@@ -147,6 +147,7 @@ namespace ThrowIO
             if (targetPlayer != null && hasObstaclesBetween(targetPlayer.transform.position))
             {
                 targetPlayer = null;
+                minPlayerDistance = 9999f;
             }
 
             for (int i = 0; i < GameCore.PlayersInRoom.Count; i++)

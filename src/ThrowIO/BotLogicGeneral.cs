@@ -142,6 +142,7 @@ namespace ThrowIO
             if (targetPlayer != null && hasObstaclesBetween(targetPlayer.transform.position))
             {
                 targetPlayer = null;
+                minPlayerDistance = 9999f;
             }
 
             for (int i = 0; i < GameCore.PlayersInRoom.Count; i++)
@@ -301,6 +302,12 @@ namespace ThrowIO
                         currentPathPoint++;
                         needToContinue = false;
                     }
+                }
+                else
+                {
+                    // A path that ends short of the waypoint is dropped at its last corner, so
+                    // a new waypoint is drawn.
+                    pathFound = false;
                 }
 
                 if (needToContinue)

@@ -120,7 +120,7 @@ namespace ThrowIO
             if (bulletView.localRotation == baseRotation && rotatingToBase) rotatingToBase = false;
 
             // Spin starts only after the view has reached baseRotation once.
-            if (!rotatingToBase && Rotating) pivot.Rotate(new Vector3(0f, -rotationSpeed, 0f) * Time.deltaTime, Space.Self);
+            if (!rotatingToBase && Rotating) pivot.Rotate(new Vector3(0f, -rotationSpeed, 0f) * deltaTime, Space.Self);
         }
 
         /// <summary>

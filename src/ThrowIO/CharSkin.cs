@@ -174,6 +174,7 @@ namespace ThrowIO
         {
             _animator.SetBool(AnimHashes.Lobby_b, lobby);
             _animator.SetBool(AnimHashes.Run_b, false);
+            isRunning = false;
             SetDeath(false);
             // The weapon has its own rest pose in the lobby; the in-game pose comes back when
             // lobby is false.

@@ -5,7 +5,7 @@ namespace ThrowIO
 {
     /// <summary>
     /// Drives the match phases. The master client advances the states and sends them to the others;
-    /// the other clients count the timer down.
+    /// every client counts the timer down, and the master sends its whole seconds to the others.
     /// </summary>
     public class GameStates : Photon.PunBehaviour
     {
@@ -129,11 +129,26 @@ namespace ThrowIO
                             }
                         }
                         break;
+
+                    case GameState.Game:
+                        {
+                            Timer -= Time.deltaTime;
+
+                            if (Timer < 0)
+                                Timer = 0;
+
+                            short curTimerValue = (short)Mathf.FloorToInt(Timer);
+                            if (curTimerValue != lastSyncedTime)
+                            {
+                                lastSyncedTime = curTimerValue;
+                                photonView.RPC("RpcSyncTime", PhotonTargets.Others, curTimerValue);
+                            }
+                        }
+                        break;
                 }
             }
             else
             {
-                // Only non-master clients count the timer down here.
                 switch (state)
                 {
                     case GameState.Game:

@@ -61,6 +61,7 @@ namespace ThrowIO
                         player.Score, 
                         Core.Auth.PlayFabUserCounryCode == 0 ? Application.systemLanguage.ToCountryCode().ToString() : Core.Auth.PlayFabUserCounryCode.ToString(),
                         player.IsMine);
+                    item.Show();
 
                     if (player.IsMine)
                     {
@@ -86,6 +87,11 @@ namespace ThrowIO
                         playerItem.Hide();
                     }
                 }
+            }
+            // Rows past the players in the room are hidden, so no earlier match's names stay.
+            for (int i = list.Count; i < items.Length; i++)
+            {
+                items[i].Hide();
             }
         }
     }

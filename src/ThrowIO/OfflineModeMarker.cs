@@ -17,9 +17,10 @@ namespace ThrowIO
 			GlobalEvents.onSecondUpdate -= onSecondUpdate;
 		}
 
-		private void OnEnable()
+		private void Start()
 		{
-			// Checks right away on enable instead of waiting up to a second.
+			// Checks right away on start instead of waiting up to a second; the engine refuses
+			// to deactivate an object from its own OnEnable.
 			onSecondUpdate();
 		}
 

@@ -212,6 +212,7 @@ namespace ThrowIO
             WeaponData weapon = new WeaponData();
             weapon.id = id;
             weapon.name = name;
+            weapon.quality = quality;
 
             weapon.shotsPerSecond = shotsPerSecond;
             weapon.fireSpread = fireSpread;

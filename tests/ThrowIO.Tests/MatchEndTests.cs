@@ -79,6 +79,16 @@ namespace ThrowIO.Tests
         }
 
         [Fact]
+        public void BotsTakeThePlayersWeaponWhenNoOtherIsUnlocked()
+        {
+            GameRunner.Boot();
+            foreach (var weapon in Core.WeaponsData.Weapons.Where(w => w.id != Core.Player.CurrentWeapon)) weapon.levelLock = 1;
+            PlayFromLobby(GameMode.IO);
+
+            Assert.Contains(GameCore.Bots.Bots, b => b.data.weapon == Core.Player.CurrentWeapon);
+        }
+
+        [Fact]
         public void BattleRoyaleBotsStayDeadAndTheLastOneStandingWinsFirstPlace()
         {
             GameRunner.Boot();
@@ -218,6 +228,7 @@ namespace ThrowIO.Tests
             Core.Player.CurrentWeapon = 8;
             foreach (var id in new[] { 2, 3, 4, 5, 6 }) Core.Player.Skins.Add(id);
             PlayFromLobby(GameMode.IO);
+            Assert.Equal(Quality.Legendary, GameCore.Me.weapon.chosenSlot.data.quality);
             KeepPlayerAlive();
             GameRunner.Run(3f);
             GameCore.Me.Suicide();

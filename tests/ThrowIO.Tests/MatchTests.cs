@@ -60,6 +60,8 @@ namespace ThrowIO.Tests
             Assert.True(me.isMine && !me.isDead);
             Assert.Equal(Core.Player.PlayerName, me.playerName);
             Assert.Equal(Core.GameSettings.Bots.BotsNumber, Bots().Length);
+            GameRunner.Run(2f);
+            Assert.True(GameCore.States.Timer <= Core.GameSettings.Network.gameTime - 1f, "the match clock stood still");
         }
 
         [Fact]
