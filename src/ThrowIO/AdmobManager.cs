@@ -61,7 +61,11 @@ namespace ThrowIO
             switch (placement)
             {
                 case AdsPlacement.periodic:
-                    ShowSimpleAds();
+                    bool shown = ShowSimpleAds();
+                    if (callback != null)
+                    {
+                        callback(shown);
+                    }
                     break;
                 case AdsPlacement.rewarded:
                     ShowDoubleRewardVideo(callback);
@@ -111,7 +115,7 @@ namespace ThrowIO
                     Core.Analytics.WatchAds("admob", "rewarded", ++AdsManager.sessionWatchNumber, ++AdsManager.dayWatchNumber);
                 }
 
-                if (_videoClosed)
+                else if (_videoClosed)
                 {
                     if (successCallback != null)
                     {

@@ -63,9 +63,8 @@ namespace ThrowIO
 
         private void Awake()
         {
-            // This must run before any ShowVideo call, since updateCurrentSource indexes
-            // sourcesTargetNumbers. An id missing from the config throws KeyNotFoundException
-            // there.
+            // This must run before any ShowVideo call, since updateCurrentSource reads
+            // sourcesTargetNumbers.
             recreateOrder();
 
             Core.RemoteSettings.OnAdsConfigRawChanged += onSettingsChanged;
@@ -221,8 +220,9 @@ namespace ThrowIO
             // The count is compared with ">" rather than ">=", so a target of 2 gives three views
             // in a row before switching. For example, with "2,2,1,1" and AdMob current, the count
             // reaches 3 on the third view, and only then does Unity Ads take over and the count
-            // reset to 0.
-            if (currentRewardedShowsNumber > sourcesTargetNumbers[sourceId])
+            // reset to 0. A source that the config does not list hands over to its first id.
+            int targetNumber;
+            if (!sourcesTargetNumbers.TryGetValue(sourceId, out targetNumber) || currentRewardedShowsNumber > targetNumber)
             {
                 var currentIndex = sourcesOrder.IndexOf(sourceId);
                 currentIndex++;
@@ -240,6 +240,7 @@ namespace ThrowIO
                         currentRewarded = Core.Admob; break;
 
                 }
+                currentSource = currentRewarded is AdmobManager ? (int)AdsSource.admob : (int)AdsSource.unity;
                 currentRewardedShowsNumber = 0;
             }
         }

@@ -143,14 +143,15 @@ namespace ThrowIO
 
 		private void onClick()
 		{
-			// Clicks during the cooldown are ignored; nothing here stops a second click while an
-			// ad is still open.
+			// Clicks during the cooldown are ignored, and so are clicks while an ad is open, since
+			// the button is Disabled until the ad's result comes.
 			if (state == ButtonState.Timer)
 			{
 				return;
 			}
 			if (state == ButtonState.Active)
 			{
+				state = ButtonState.Disabled;
 				Core.UI.loadingAds.ShowAds(AdsPlacement.rewarded, delegate (bool shown)
 				{
 					if (shown)
@@ -163,8 +164,8 @@ namespace ThrowIO
 						{
 							Core.GameData.CaseSettings.advSoftReawrd.Take(true);
 						});
-						updateState();
 					}
+					updateState();
 				});
 			}
 		}

@@ -357,7 +357,9 @@ namespace ThrowIO
             if (!Weapons.Contains((short)weaponId))
             {
                 Weapons.Add((short)weaponId);
-                if (weaponId != 1)
+                // Weapon 24 is the default weapon, so it does not count toward the weapon
+                // achievement.
+                if (weaponId != 24)
                 {
                     Core.Achivements.AddWeapon();
                 }

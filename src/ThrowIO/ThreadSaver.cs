@@ -10,7 +10,8 @@ namespace ThrowIO
     public class ThreadSaver
     {
         public bool _threadRunning;
-        public Thread _thread;
+        // Shared by every saver, so a new saver waits for the last one's write.
+        public static Thread _thread;
 
         /// <summary>
         /// Serializing and encrypting happen on the calling thread. Only the file write runs on the
@@ -24,6 +25,11 @@ namespace ThrowIO
 
             byte[] buffer = Encoding.UTF8.GetBytes(encrypted);
 
+            // The previous write finishes first, so two writes never overlap and the newest lands last.
+            if (_thread != null)
+            {
+                _thread.Join();
+            }
             // Kick off a new thread
             _thread = new Thread( () => {
                 ThreadedWork(fileName, buffer);
@@ -38,12 +44,12 @@ namespace ThrowIO
 
             try
             {
-                // Write errors are swallowed. The flag is cleared whether the write worked or
-                // failed.
+                // Write errors are logged. The flag is cleared whether the write worked or failed.
                 File.WriteAllBytes(path, data);
             }
-            catch (Exception) 
+            catch (Exception e) 
             {
+                Debug.LogError("Save failed: " + e.Message);
             }
 
             _threadRunning = false;

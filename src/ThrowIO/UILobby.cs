@@ -103,6 +103,7 @@ namespace ThrowIO
             base.OnDestroy();
 
             Core.Player.OnChanged -= onPlayerDataChanged;
+            Core.Store.onPurchased -= onProductPurchased;
         }
 
         private void onProductPurchased(AppStoreProduct product)

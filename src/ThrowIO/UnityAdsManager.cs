@@ -153,9 +153,8 @@ namespace ThrowIO
                     Core.Analytics.WatchAds("unity","rewarded", ++AdsManager.sessionWatchNumber, ++AdsManager.dayWatchNumber);
                     if (this.callback != null)
                     {
-                        // The reward callback runs only on Finished. A skip or failure never calls
-                        // it, so callers cannot tell those outcomes from an ad that is still
-                        // showing.
+                        // The reward callback gets true only on Finished; a skip or failure gives
+                        // false.
                         callback.Invoke(true);
                     }
 
@@ -168,10 +167,17 @@ namespace ThrowIO
                 case ShowResult.Skipped:
                     Debug.Log("The ad was skipped before reaching the end.");
                     Core.Analytics.WatchAds("unity", "rewarded", ++AdsManager.sessionWatchNumber, ++AdsManager.dayWatchNumber);
+                    if (this.callback != null)
+                    {
+                        callback.Invoke(false);
+                    }
                     break;
                 case ShowResult.Failed:
                     Debug.LogError("The ad failed to be shown.");
-
+                    if (this.callback != null)
+                    {
+                        callback.Invoke(false);
+                    }
                     break;
                 default:
                     break;

@@ -26,9 +26,9 @@ namespace ThrowIO.Tests
         // TimeManager.DayUniqId for another day.
         private static long DayId(DateTime day) => long.Parse(day.Year.ToString() + day.Month.ToString() + day.DayOfYear.ToString());
 
-        private static string BootToBank()
+        private static string BootToBank(string save = null)
         {
-            var save = GameRunner.Boot();
+            save = GameRunner.Boot(save);
             GameRunner.Run(1.5f);
             GameRunner.Click("UICore/Lobby/BankButton");
             return save;
@@ -236,24 +236,48 @@ namespace ThrowIO.Tests
             Assert.Empty(Engine.Errors);
         }
 
-        [Fact]
-        public void RewardedAdsRotateFromAdMobToUnityAsTheAdsConfigSays()
+        /// <summary>Watches the bank's free coins ad, each after the long wait, and names the network that showed each.</summary>
+        private static List<string> WatchFreeCoinsAds(int count)
         {
-            BootToBank();
             var sources = new List<string>();
             RewardBasedVideoAd.Instance.OnAdOpening += (sender, args) => sources.Add("admob");
             Core.UnityAds.onShown += () => sources.Add("unity");
             var timers = Core.Player.Timers;
 
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < count; i++)
             {
+                if (timers.freeSoftPickup > 0)
+                {
+                    timers.freeSoftPickup = SecondsAgo(timers.freeSoftPickup, Core.GameData.CaseSettings.advSoftBigPeriod);
+                    ReopenBank();
+                }
                 WatchAdFor("UICore/Bank/FreeCoinsButton");
-                timers.freeSoftPickup = SecondsAgo(timers.freeSoftPickup, Core.GameData.CaseSettings.advSoftBigPeriod);
-                ReopenBank();
             }
+            return sources;
+        }
+
+        [Fact]
+        public void RewardedAdsRotateFromAdMobToUnityAsTheAdsConfigSays()
+        {
+            var save = BootToBank();
+            var sources = WatchFreeCoinsAds(3);
+
+            // The third view handed over to Unity Ads, and a restart goes on from there.
+            BootToBank(save);
+            sources.AddRange(WatchFreeCoinsAds(3));
 
             Assert.Equal(new[] { "admob", "admob", "admob", "unity", "unity", "admob" }, sources);
             Assert.Equal(120L, Soft);
+        }
+
+        [Fact]
+        public void AnAdsConfigWithoutTheCurrentNetworkHandsOverToItsFirst()
+        {
+            BootToBank();
+            Core.RemoteSettings.AdsConfigRaw = "1,1";
+
+            Assert.Equal(new[] { "admob", "unity", "unity" }, WatchFreeCoinsAds(3));
+            Assert.Empty(Engine.Errors);
         }
 
         [Fact]
