@@ -208,7 +208,7 @@ namespace ThrowIO
         //translate but also supports swaping tags based on number of tags passed
         public string Get(string key, params string[] tags)
         {
-            var output = lang.cues[key].value;
+            var output = Get(key);
 
             for (int i = tags.Length - 1; i >= 0; i--)
             {

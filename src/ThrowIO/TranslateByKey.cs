@@ -20,8 +20,16 @@ namespace ThrowIO
             }
 
             GetComponent<Text>().text = Core.Localization.Get(key);
-            // Subscribes so the label changes when the language switches; it does not unsubscribe.
+            // Subscribes so the label changes when the language switches, until it is destroyed.
             Core.Localization.OnLanguageChanged += onLanguageChanged;
+        }
+
+        private void OnDestroy()
+        {
+            if (Core.Localization != null)
+            {
+                Core.Localization.OnLanguageChanged -= onLanguageChanged;
+            }
         }
 
         private void onLanguageChanged()

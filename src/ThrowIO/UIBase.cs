@@ -27,9 +27,9 @@ namespace ThrowIO {
             this.inited = true;
             this.rt = this.transform as RectTransform;
             this.rt.offsetMax = this.rt.offsetMin = Vector2.zero;
-            // Active is set to true first so the Hide below takes effect and deactivates the
-            // object.
-            this.Active = true;
+            // Active follows the object, so the Hide below deactivates an active one and a Show
+            // before Awake activates an inactive one.
+            this.Active = this.gameObject.activeSelf;
             this.cnvGroup = this.GetComponent<CanvasGroup>();
             if ( this.hideOnStart ) {
                 // hideOnStart screens are hidden here, so Awake does not raise onShow. It does

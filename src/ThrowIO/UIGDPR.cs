@@ -54,7 +54,7 @@ namespace ThrowIO {
         }
         
         private void onClickTU() {
-            Application.OpenURL("https://policies.example/privacy");
+            Application.OpenURL("https://policies.example/terms");
 
         }
     }

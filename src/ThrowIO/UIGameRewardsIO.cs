@@ -189,10 +189,9 @@ namespace ThrowIO {
 
             var levelIndex = (int)Core.Player.Balance.Level;
 
-            // TotalMinutes is fractional, e.g. 1.5 for 90 s. How it displays depends on the
-            // localized format string.
+            // Whole minutes and the seconds left over: 90 s gives 1 and 30.
             var ts = new TimeSpan(0, 0, reward0);
-            timeTitleField.text = string.Format(Core.Localization.Get("game_result_time"), ts.TotalMinutes, ts.Seconds);
+            timeTitleField.text = string.Format(Core.Localization.Get("game_result_time"), (int)ts.TotalMinutes, ts.Seconds);
             killsTitleField.text = string.Format(Core.Localization.Get("game_result_kills"), stats.Kills);
             levelTitleField.text = string.Format(Core.Localization.Get("game_result_level"), stats.Level + 1);
             // Bonus fractions shown as whole percents, e.g. 0.25 is shown as 25.

@@ -282,6 +282,9 @@ namespace ThrowIO
                     }
 
                     item.nameField.text = entry.Profile.DisplayName;
+                    // Hidden until the entry's own weapon statistic is found, so a reused row
+                    // shows no earlier player's weapon.
+                    item.weaponImage.gameObject.SetActive(false);
 
                     for (int j = 0; j < entry.Profile.Statistics.Count; j++)
                     {
@@ -313,6 +316,7 @@ namespace ThrowIO
                                 != null)
                             {
                                 item.weaponImage.sprite = view.icon;
+                                item.weaponImage.gameObject.SetActive(true);
                             }
                         }
                     }

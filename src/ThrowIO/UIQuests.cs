@@ -158,7 +158,7 @@ namespace ThrowIO
                     item.collectBtn.onClick.AddListener(() =>
                     {
                         var q = Core.Player.QuestsProgress.quests[qIndex];
-                        var qt = Core.GameData.GetDailyQuest(qProgress.qid);
+                        var qt = Core.GameData.GetDailyQuest(q.qid);
                         
                         // The claim is checked again on tap because the row can be older than the
                         // data it shows.
@@ -195,8 +195,7 @@ namespace ThrowIO
             int progress = Core.Player.QuestsProgress.Progress();
             int totalProgress = Core.Player.QuestsProgress.TotalProgress();
             
-            // The "/200" text is fixed and does not follow TotalProgress.
-            starsField.text = $"{progress}/200";
+            starsField.text = $"{progress}/{totalProgress}";
             starsProgressImage.fillAmount = (float) progress / (float) totalProgress;
 
             // Milestones split the total into five equal parts: with a total of 200, they sit at

@@ -195,6 +195,9 @@ namespace ThrowIO.Tests
         {
             var save = GameRunner.Boot();
             Assert.True(Shown("UICore/GDPR"));
+            GameRunner.Click("UICore/GDPR/PrivacyButton");
+            GameRunner.Click("UICore/GDPR/TermsButton");
+            Assert.Equal(new[] { "https://policies.example/privacy", "https://policies.example/terms" }, Engine.OpenedUrls);
 
             GameRunner.Click("UICore/GDPR/AcceptButton");
             Assert.False(Shown("UICore/GDPR"));

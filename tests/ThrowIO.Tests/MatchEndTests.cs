@@ -240,6 +240,7 @@ namespace ThrowIO.Tests
             var levels = stats.Level * 5;
             var total = kills + time + levels + Mathf.CeilToInt((kills + time + levels) * 0.25f) + Mathf.CeilToInt((kills + time + levels) * 0.1f);
             Assert.Equal(Utils.NumberWithSpacec(time), TextAt("UICore/GameRewardsIO/TimeValue"));
+            Assert.Equal($"Time: {(int)stats.GameTime / 60}:{(int)stats.GameTime % 60:00}", TextAt("UICore/GameRewardsIO/TimeTitle"));
             Assert.Equal(Utils.NumberWithSpacec(total), TextAt("UICore/GameRewardsIO/Coins"));
             Assert.Equal(Utils.NumberWithSpacec(total * 10), TextAt("UICore/GameRewardsIO/AdsCoins"));
         }
