@@ -49,9 +49,13 @@ namespace ThrowIO
             switch (placement)
             {
                 case AdsPlacement.periodic:
-                    // The callback is not passed on here, so an interstitial from this network
-                    // never invokes it.
+                    // An interstitial answers the callback at once, with whether it was shown.
+                    bool shown = IsSimpleReady;
                     ShowSimpleAd();
+                    if (callback != null)
+                    {
+                        callback(shown);
+                    }
                     break;
 
                 case AdsPlacement.rewarded:
