@@ -121,9 +121,7 @@ namespace ThrowIO
 
         private static IEnumerator waitBefore(float seconds, Action action)
         {
-            var wait = new WaitForSeconds(seconds);
-
-            yield return wait;
+            yield return new WaitForSeconds(seconds);
 
             action();
         }
@@ -482,23 +480,23 @@ namespace ThrowIO
             return holder.AddComponent<T>();
         }
 
-        public static void CreatePool(GameObject obj, int number)
+        public static void CreatePool(GameObject prefab, int number)
         {
             if (pools == null)
             {
                 pools = new Dictionary<string, PoolController>();
             }
 
-            if (pools.ContainsKey(obj.name))
+            if (pools.ContainsKey(prefab.name))
             {
                 return;
             }
 
-            GameObject holder = new GameObject("pool___" + obj.name);
+            GameObject holder = new GameObject("pool___" + prefab.name);
 
             var pool = holder.AddComponent<PoolController>();
-            pool.Init(obj, number);
-            pools.Add(obj.name, pool);
+            pool.Init(prefab, number);
+            pools.Add(prefab.name, pool);
         }
 
         public static T GetFromPool<T>(string name) where T : MonoBehaviour
