@@ -161,7 +161,7 @@ namespace ThrowIO
                         // When the current source is not ready, Unity Ads is tried first and then
                         // AdMob. If neither is ready, nothing is shown, and the callback is never
                         // invoked.
-                        showVideoFromRandomSource(placement);
+                        showVideoFromFirstReadySource(placement);
                     }
                     // This runs whether or not any ad was shown.
                     updateCurrentSource();
@@ -198,7 +198,7 @@ namespace ThrowIO
                     }
                     else
                     {
-                        showVideoFromRandomSource(placement, callback);
+                        showVideoFromFirstReadySource(placement, callback);
                     }
                     updateCurrentSource();
                     break;
@@ -245,7 +245,7 @@ namespace ThrowIO
             }
         }
 
-        private void showVideoFromRandomSource(AdsPlacement placement)
+        private void showVideoFromFirstReadySource(AdsPlacement placement)
         {
             if (Core.UnityAds.IsVideoReady(placement))
             {
@@ -259,7 +259,7 @@ namespace ThrowIO
                 return;
             }
         }
-        private void showVideoFromRandomSource(AdsPlacement placement, Action<bool> callback)
+        private void showVideoFromFirstReadySource(AdsPlacement placement, Action<bool> callback)
         {
             if (Core.UnityAds.IsVideoReady(placement))
             {
