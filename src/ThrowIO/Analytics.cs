@@ -64,29 +64,29 @@ namespace ThrowIO
                 {
                     // The last URL segment, e.g. "convert?q=EUR_USD", serves only as a tag for the
                     // log lines.
-                    var strArray = urlCurrencyConvert.Split('/');
-                    var lastIndex = strArray.Length - 1;
+                    var urlParts = urlCurrencyConvert.Split('/');
+                    var lastIndex = urlParts.Length - 1;
 
                     // Only transport failures take this branch. A response with an HTTP error
                     // status still goes to the JSON parsing below.
                     if (www.isNetworkError)
                     {
-                        Debug.Log(strArray[lastIndex] + ": Error: " + www.error);
+                        Debug.Log(urlParts[lastIndex] + ": Error: " + www.error);
                     }
                     else
                     {
                         string responseJsonText = www.downloadHandler.text;
-                        Debug.Log(strArray[lastIndex] + ":\nReceived: " + responseJsonText);
+                        Debug.Log(urlParts[lastIndex] + ":\nReceived: " + responseJsonText);
 
                         var converterResponse = MiniJson.JsonDecode(responseJsonText) as Dictionary<string, object>;
                         var converterResults = converterResponse["results"] as Dictionary<string, object>;
                         // For example, a rate of 0.0152 and a local price of 99 give 0.0152 * 99 =
                         // 1.5048 USD.
-                        float rate_X_USD = float.Parse((converterResults[fromTo] as Dictionary<string, object>)["val"].ToString());
+                        float usdRate = float.Parse((converterResults[fromTo] as Dictionary<string, object>)["val"].ToString());
 
                         // The decimal store price is narrowed to float to match the rate.
                         float purchaseLocalPrice = (float)product.metadata.localizedPrice;
-                        float purchaseUsdPrice = rate_X_USD * purchaseLocalPrice;
+                        float purchaseUsdPrice = usdRate * purchaseLocalPrice;
 
                         // If the player is not logged in to PlayFab, the converted sale is dropped
                         // rather than queued.
