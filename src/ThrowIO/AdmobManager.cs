@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 
 #if !UNITY_WSA
-using ThrowIO;
 using GoogleMobileAds.Api;
 #endif
 

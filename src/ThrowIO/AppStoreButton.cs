@@ -32,7 +32,7 @@ namespace ThrowIO
 
 		private void OnEnable()
 		{
-			if (!(Core.GameData == null))
+			if (Core.GameData != null)
 			{
 				product = Core.GameData.GetAppStoreProductById(productId);
 				// Only the first reward is shown, and only hard or soft currency amounts; an empty
