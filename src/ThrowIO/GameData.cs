@@ -157,7 +157,6 @@ namespace ThrowIO
                 }
             }
             while (rewardFound == false);
-            // The result comes from InitializeReward, whose code is not part of these files.
             reward = reward.InitializeReward();
             return reward;
         }
