@@ -173,40 +173,38 @@ namespace ThrowIO {
 
             var stats = GameCore.MinePlayerStats;
             
-            var weapon = Core.WeaponsData.GetWeapon((int)Core.Player.CurrentWeapon);
-            var cf = Core.GameData.SkinsBonus.GetCurrentBonus(Core.Player.Skins.Count);
+            var weapon = Core.WeaponsData.GetWeapon(Core.Player.CurrentWeapon);
+            var skinsBonusFactor = Core.GameData.SkinsBonus.GetCurrentBonus(Core.Player.Skins.Count);
             
             // Whole seconds played. The cast truncates, so 59.9 s counts as 59.
-            var reward0 = (int)stats.GameTime;
-            var reward1 = Mathf.CeilToInt(stats.Kills * Core.GameData.GameReward.killsFactor);
-            var reward2 = Mathf.CeilToInt(reward0 * Core.GameData.GameReward.timeFactor);
+            var secondsPlayed = (int)stats.GameTime;
+            var killsReward = Mathf.CeilToInt(stats.Kills * Core.GameData.GameReward.killsFactor);
+            var timeReward = Mathf.CeilToInt(secondsPlayed * Core.GameData.GameReward.timeFactor);
             // Uses stats.Level, the match level, which starts at 0; the label below shows Level +
             // 1. Player.Balance.Level is a separate value.
-            var reward3 = Mathf.CeilToInt(stats.Level * Core.GameData.GameReward.levelFactor);
+            var levelReward = Mathf.CeilToInt(stats.Level * Core.GameData.GameReward.levelFactor);
             // The weapon and skin bonuses are fractions of kills + time + level, each rounded up.
-            float reward4 = Mathf.CeilToInt((reward1 + reward2 + reward3) * weapon.BonusRewardAbilityValue);
-            float reward5 = Mathf.CeilToInt((reward1 + reward2 + reward3) * cf);
-
-            var levelIndex = (int)Core.Player.Balance.Level;
+            var weaponBonus = Mathf.CeilToInt((killsReward + timeReward + levelReward) * weapon.BonusRewardAbilityValue);
+            var skinsBonus = Mathf.CeilToInt((killsReward + timeReward + levelReward) * skinsBonusFactor);
 
             // Whole minutes and the seconds left over: 90 s gives 1 and 30.
-            var ts = new TimeSpan(0, 0, reward0);
+            var ts = new TimeSpan(0, 0, secondsPlayed);
             timeTitleField.text = string.Format(Core.Localization.Get("game_result_time"), (int)ts.TotalMinutes, ts.Seconds);
             killsTitleField.text = string.Format(Core.Localization.Get("game_result_kills"), stats.Kills);
             levelTitleField.text = string.Format(Core.Localization.Get("game_result_level"), stats.Level + 1);
             // Bonus fractions shown as whole percents, e.g. 0.25 is shown as 25.
             weaponBonusTitleField.text = string.Format(Core.Localization.Get("game_result_weapons_bonus"), (int)(weapon.BonusRewardAbilityValue * 100));
-            skinsBonusTitleField.text = string.Format(Core.Localization.Get("game_result_skins_bonus"), (int)(cf * 100));
+            skinsBonusTitleField.text = string.Format(Core.Localization.Get("game_result_skins_bonus"), (int)(skinsBonusFactor * 100));
             
-            timeValueField.text = Utils.NumberWithSpacec(reward2);
-            killsValueField.text = Utils.NumberWithSpacec(reward1);
-            weaponBonusValueField.text = Utils.NumberWithSpacec((int)reward4);
-            levelValueField.text = Utils.NumberWithSpacec(reward3);
-            skinsBonusValueField.text = Utils.NumberWithSpacec((int)reward5);
+            timeValueField.text = Utils.NumberWithSpacec(timeReward);
+            killsValueField.text = Utils.NumberWithSpacec(killsReward);
+            weaponBonusValueField.text = Utils.NumberWithSpacec(weaponBonus);
+            levelValueField.text = Utils.NumberWithSpacec(levelReward);
+            skinsBonusValueField.text = Utils.NumberWithSpacec(skinsBonus);
 
             // Example: kills 30, time 60, level 20 give base 110. With weapon 0.1 (11) and skins
             // 0.2 (22), the total is 143, which falls in the x6 tier for 858 ad coins.
-            totalSoftReward = reward1 + (int)reward4 + reward2 + reward3 + (int)reward5;
+            totalSoftReward = killsReward + weaponBonus + timeReward + levelReward + skinsBonus;
             totalExpReward = Mathf.CeilToInt(totalSoftReward * Core.GameData.GameReward.expFromSoftFactor);
 
             // Tiers: < 100 gives x10, < 500 gives x6, above 4000 gives x2, above 2000 gives x3,
