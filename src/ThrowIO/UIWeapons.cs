@@ -77,9 +77,9 @@ namespace ThrowIO
       purchaseButton.onClick.AddListener(() =>
       {
         var weaponData = Core.WeaponsData.GetWeapon(chosenWeaponId);
-        var joinedPlayers = Core.Player.Weapons.Contains((short)weaponData.id);
+        var hasWeapon = Core.Player.Weapons.Contains((short)weaponData.id);
         var isLevelLock = ((int)Core.Player.Balance.Level < weaponData.levelLock);
-        if (!joinedPlayers && !isLevelLock)
+        if (!hasWeapon && !isLevelLock)
         {
           if (Core.Player.SpendMoney(weaponData.price))
           {
@@ -170,7 +170,7 @@ namespace ThrowIO
       // The pivot is looked up on every Show; a scene without the WeaponShopPivot tag makes this
       // throw.
       shopPivot = GameObject.FindGameObjectWithTag("WeaponShopPivot").transform;
-      chosenWeaponId = (int)Core.Player.CurrentWeapon;
+      chosenWeaponId = Core.Player.CurrentWeapon;
       updateUI(true);
       sRect.horizontalNormalizedPosition = 0;
     }
