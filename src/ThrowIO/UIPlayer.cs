@@ -93,13 +93,13 @@ namespace ThrowIO {
         private void onLoad(GetPlayerStatisticsResult res)
         {
             container.SetActive(true);
-            playerIconImage.sprite = Core.GameData.GetIconBySkin((int)Core.Player.CurrentSkin);
+            playerIconImage.sprite = Core.GameData.GetIconBySkin(Core.Player.CurrentSkin);
             playerNameField.text = Core.Player.PlayerName;
             // Level is stored zero-based, so a stored 0 is shown as level 1.
             levelField.text = StringsCache.GetNumber((int)Core.Player.Balance.Level + 1);
             // Fill fraction for the bar: with 50 exp and 200 needed for the next level, the bar is
             // 0.25 full.
-            expImage.fillAmount = (float)(int)Core.Player.Balance.Exp / (float)Core.GameData.Levels.GetExpForLevel((int)Core.Player.Balance.Level  +1);
+            expImage.fillAmount = (float)(int)Core.Player.Balance.Exp / Core.GameData.Levels.GetExpForLevel((int)Core.Player.Balance.Level  +1);
             // Every field is set to zero first, because statistics the player has never recorded
             // are absent from the result and would otherwise keep values from an earlier load.
             gamePlayedField.text = StringsCache.GetNumber(0);
@@ -158,7 +158,7 @@ namespace ThrowIO {
             {
                 if (deaths > 0)
                 {
-                    kdField.text = ((float)kills / (float)deaths).ToString("0.00");
+                    kdField.text = ((float)kills / deaths).ToString("0.00");
                 }
             }
             setLoading(false);

@@ -53,7 +53,7 @@ namespace ThrowIO
             // Shows exp against the amount needed for the next level, e.g. "50/200" at stored
             // level 0.
             expField.text = string.Format("{0}/{1}", Core.Player.Balance.Exp, Core.GameData.Levels.GetExpForLevel((int)Core.Player.Balance.Level +1));
-            levelImage.fillAmount = (float)(int)Core.Player.Balance.Exp / (float)Core.GameData.Levels.GetExpForLevel((int)Core.Player.Balance.Level + 1);
+            levelImage.fillAmount = (float)(int)Core.Player.Balance.Exp / Core.GameData.Levels.GetExpForLevel((int)Core.Player.Balance.Level + 1);
         }
     }
 }

@@ -212,7 +212,7 @@ namespace ThrowIO
       LobbyCharacterManager.SetActiveSkinsCamera(true);
       // Opening always starts on the equipped skin, and sort=true moves owned skins to the front
       // once.
-      chosenSkinId = (int)Core.Player.CurrentSkin;
+      chosenSkinId = Core.Player.CurrentSkin;
       updateUI(true);
       sRect.horizontalNormalizedPosition = 0;
     }
@@ -222,7 +222,7 @@ namespace ThrowIO
       base.Hide();
       LobbyCharacterManager.SetActiveSkinsCamera(false);
       // Respawns the equipped skin so a previewed but unowned skin does not stay in the lobby.
-      LobbyCharacterManager.Spawn((int)Core.Player.CurrentSkin);
+      LobbyCharacterManager.Spawn(Core.Player.CurrentSkin);
     }
 
     /// <summary>
