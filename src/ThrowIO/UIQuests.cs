@@ -158,7 +158,7 @@ namespace ThrowIO
                     item.collectBtn.onClick.AddListener(() =>
                     {
                         var q = Core.Player.QuestsProgress.quests[qIndex];
-                        var qt = Core.GameData.GetDailyQuest(q.qid);
+                        var questData = Core.GameData.GetDailyQuest(q.qid);
                         
                         // The claim is checked again on tap because the row can be older than the
                         // data it shows.
@@ -166,7 +166,7 @@ namespace ThrowIO
                         {
                             if (q.IsDone())
                             {
-                                qt.reward.Take(true);
+                                questData.reward.Take(true);
                                 q.tkn = 1;
                                 Core.Player.QuestsProgress.questsComplete++;
                                 updateUI();
@@ -196,15 +196,15 @@ namespace ThrowIO
             int totalProgress = Core.Player.QuestsProgress.TotalProgress();
             
             starsField.text = $"{progress}/{totalProgress}";
-            starsProgressImage.fillAmount = (float) progress / (float) totalProgress;
+            starsProgressImage.fillAmount = (float) progress / totalProgress;
 
             // Milestones split the total into five equal parts: with a total of 200, they sit at
             // 40, 80, 120, 160 and 200.
-            int progresPerCase = totalProgress / 5;
+            int progressPerCase = totalProgress / 5;
             for (int i = 0; i < 5; i++)
             {
-                int caseI = i;
-                int caseProgress = (i + 1) * progresPerCase;
+                int caseIndex = i;
+                int caseProgress = (i + 1) * progressPerCase;
                 bool progressTaken = Core.Player.QuestsProgress.takenCases.Contains(i);
                 bool caseReached = caseProgress <= progress;
                 // caseActive is captured when the row is built; the listener relies on updateUI
@@ -223,7 +223,7 @@ namespace ThrowIO
                     {
                         // The milestone is recorded as taken before the chest opens, so a second
                         // tap cannot claim it again.
-                        Core.Player.QuestsProgress.takenCases.Add(caseI);
+                        Core.Player.QuestsProgress.takenCases.Add(caseIndex);
                         Core.UI.openCase.Show();
                         updateUI();
                     }
