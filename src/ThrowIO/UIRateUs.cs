@@ -64,16 +64,16 @@ namespace ThrowIO
         {
             for (int i = 0; i < starsBtn.Length; i++)
             {
-                var btni = i;
+                var starIndex = i;
                 starsBtn[i].onClick.AddListener(() =>
                 {
                     for (var index = 0; index < stars.Length; index++)
                     {
                         // Stars are zero-based: tapping the third star lights stars 0 to 2.
-                        stars[index].overrideSprite = index <= btni ? enabledStarSprite : null;
+                        stars[index].overrideSprite = index <= starIndex ? enabledStarSprite : null;
                     }
 
-                    selectedRating = btni;
+                    selectedRating = starIndex;
                     okBtn.interactable = true;
                 });
             }
