@@ -312,8 +312,7 @@ namespace ThrowIO
                         if (stat.Name == "Weapon")
                         {
                             WeaponView view = Core.WeaponsData.GetView(stat.Value);
-                            if (view 
-                                != null)
+                            if (view != null)
                             {
                                 item.weaponImage.sprite = view.icon;
                                 item.weaponImage.gameObject.SetActive(true);

@@ -174,7 +174,7 @@ namespace ThrowIO
                 case 1:
                     // When sharing isn't available the index is skipped and the method recurses to
                     // the next slot, which is slot 0 and always ends the recursion.
-                    if (facebookShareSkin.AlreadyTaken || !canShareFb || diffFBShare.TotalHours < 6d || UnityEngine.Application.platform != RuntimePlatform.Android)
+                    if (facebookShareSkin.AlreadyTaken || !canShareFb || diffFBShare.TotalHours < 6d || Application.platform != RuntimePlatform.Android)
                     {
                         rightPanelIndex++;
                         updateRightPanel();
