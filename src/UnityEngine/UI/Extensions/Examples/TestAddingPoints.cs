@@ -18,10 +18,10 @@ namespace UnityEngine.UI.Extensions.Examples
 
             // Points is replaced as a whole array, so the existing points are copied before
             // appending.
-            var temp = new List<Vector2>(LineRenderer.Points);
-            temp.Add(newPoint);
+            var points = new List<Vector2>(LineRenderer.Points);
+            points.Add(newPoint);
 
-            LineRenderer.Points = temp.ToArray();
+            LineRenderer.Points = points.ToArray();
         }
 
         public void ClearPoints()
