@@ -23,8 +23,8 @@ public class WeaponsPhotographer : MonoBehaviour {
     }
 
     void disableAll () {
-        foreach (var c in weapons) {
-            c.SetActive(false);
+        foreach (var weapon in weapons) {
+            weapon.SetActive(false);
         }
     }
 }
