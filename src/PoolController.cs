@@ -49,32 +49,32 @@ public class PoolController : MonoBehaviour {
     }
 
     public GameObject Get(Transform parent = null) {
-        GameObject obj = null;
+        GameObject instance = null;
         
         // The loop keeps the last free slot it finds, not the first.
         for (var i = 0; i < objectsNumber; i++) {
             if (isFree[i]) {
-                obj = instanses[i].gameObject;
+                instance = instanses[i].gameObject;
             }
         }
 
         // Nothing free: raise the limit by one and take the newly spawned instance.
-        if (obj == null) {
+        if (instance == null) {
             objectsNumber += 1;
             prespawnObjects();
             
             for (var i = 0; i < objectsNumber; i++) {
                 if (isFree[i]) {
-                    obj = instanses[i].gameObject;
+                    instance = instanses[i].gameObject;
                 }
             }
         }
         
-        obj.transform.SetParent (parent);
-        obj.gameObject.SetActive (true);
-        int index = instanses.IndexOf (obj.gameObject);
+        instance.transform.SetParent (parent);
+        instance.gameObject.SetActive (true);
+        int index = instanses.IndexOf (instance.gameObject);
         isFree [index] = false;
-        return obj;
+        return instance;
     }
 
     public void Return (GameObject obj) {
