@@ -37,11 +37,11 @@ namespace ThrowIO
                 var progress = Core.Player.QuestsProgress.Progress();
                 // The total is split into five equal steps; with a total of 200, the steps fall at
                 // 40, 80, 120, 160 and 200.
-                var maxProgress = Core.Player.QuestsProgress.TotalProgress() / 5;
+                var stepProgress = Core.Player.QuestsProgress.TotalProgress() / 5;
 
                 for (int i = 0; i < 5; i++)
                 {
-                    var needProgress = (i + 1) * maxProgress;
+                    var needProgress = (i + 1) * stepProgress;
                     var taken = Core.Player.QuestsProgress.takenCases.Contains(i);
 
                     if (needProgress <= progress && !taken)
@@ -63,11 +63,11 @@ namespace ThrowIO
             }
 
             // Age of the current pack, measured from its stored start ticks.
-            var time = Core.Time.serverTime - new System.DateTime(progress.startTime, System.DateTimeKind.Utc);
+            var packAge = Core.Time.serverTime - new System.DateTime(progress.startTime, System.DateTimeKind.Utc);
 
             // A new pack is rolled when none exists or the current one is at least eight hours
             // old.
-            if (progress.quests.Count == 0 || time.TotalHours >= QuestRefreshHours)
+            if (progress.quests.Count == 0 || packAge.TotalHours >= QuestRefreshHours)
             {
                 // Days are counted only when a pack is replaced, not when the first one is made.
                 if (progress.quests.Count > 0)
@@ -115,19 +115,17 @@ namespace ThrowIO
             int currentPoints = 0;
             List<int> pack = new List<int>();
             List<QuestType> typesInPack = new List<QuestType>();
-            var dailyData = Core.GameData.DailyQuestsData;
             var level = (int)Core.Player.Balance.Level;
-            var size = dailyData.QuestsDaily.Length;
 
             // The pool of sets grows with level: levels up to 3 use sets 0 and 1, up to 8 add set
             // 2, and above 8 add set 3.
-            var rng = 2;
+            var setCount = 2;
 
-            if (level > 3) rng = 3;
-            if (level > 8) rng = 4;
+            if (level > 3) setCount = 3;
+            if (level > 8) setCount = 4;
 
             Dictionary<int, int> setCounter = new Dictionary<int, int>() { { 50, 0 }, { 40, 0 }, { 30, 0 } };
-            var setIndex = Random.Range(0, rng);
+            var setIndex = Random.Range(0, setCount);
 
             var set = setsTypes[setIndex];
 
@@ -158,7 +156,7 @@ namespace ThrowIO
             return pack;
         }
 
-        private void getAvailableQuests(List<DailyQuestData> quests, Dictionary<int, int> setType, Dictionary<int, int> setCounter, List<QuestType> activeQuests, int level)
+        private void getAvailableQuests(List<DailyQuestData> quests, Dictionary<int, int> setType, Dictionary<int, int> setCounter, List<QuestType> typesInPack, int level)
         {
             quests.Clear();
 
@@ -171,7 +169,7 @@ namespace ThrowIO
                     {
                         // A quest qualifies only while its point bucket has room in the set and
                         // its type is not already in the pack.
-                        if (setCounter[dailyQuestData.progressPoints] < setType[dailyQuestData.progressPoints] && !activeQuests.Contains(dailyQuestData.questType))
+                        if (setCounter[dailyQuestData.progressPoints] < setType[dailyQuestData.progressPoints] && !typesInPack.Contains(dailyQuestData.questType))
                         {
                             quests.Add(dailyQuestData);
                         }
@@ -185,7 +183,7 @@ namespace ThrowIO
             {
                 foreach (var dailyQuestData in Core.GameData.DailyQuestsData.QuestsDaily)
                 {
-                    if (dailyQuestData.minLevel <= 8 && setCounter[dailyQuestData.progressPoints] < setType[dailyQuestData.progressPoints] && !activeQuests.Contains(dailyQuestData.questType))
+                    if (dailyQuestData.minLevel <= 8 && setCounter[dailyQuestData.progressPoints] < setType[dailyQuestData.progressPoints] && !typesInPack.Contains(dailyQuestData.questType))
                     {
                         quests.Add(dailyQuestData);
                     }
