@@ -13,7 +13,7 @@ namespace ThrowIO {
         private Text timerField;
 
         private float timeFromLastTimerUpdate = 0f;
-        private bool initiazlied = false;
+        private bool initialized = false;
         private DateTime targetTime;
 
         private Action endCallback;
@@ -24,7 +24,7 @@ namespace ThrowIO {
         public void Init ( DateTime targetTime, Action endCallback ) {
             this.targetTime = targetTime;
             this.endCallback = endCallback;
-            this.initiazlied = true;
+            this.initialized = true;
             updateTimer ();
         }
 
@@ -36,7 +36,7 @@ namespace ThrowIO {
         }
 
         private void Update () {
-            if ( !this.initiazlied ) {
+            if ( !this.initialized ) {
                 return;
             }
             this.timeFromLastTimerUpdate += Time.deltaTime;
@@ -49,15 +49,15 @@ namespace ThrowIO {
         }
 
         private void updateTimer () {
-            if ( !this.initiazlied ) {
+            if ( !this.initialized ) {
                 return;
             }
-            TimeSpan ts = this.targetTime - Core.Time.serverTime;
+            TimeSpan timeLeft = this.targetTime - Core.Time.serverTime;
 			// Example: 1h 5m 7s left gives TotalMinutes of 65.1, and 65.1 % 60 gives min 5. So
 			// hour=1, min=5, sec=7.
-			int hour = (int)ts.TotalHours;
-            int min = (int)( ts.TotalMinutes % 60f );
-            int sec = (int)( ts.TotalSeconds % 60f );
+			int hour = (int)timeLeft.TotalHours;
+            int min = (int)( timeLeft.TotalMinutes % 60f );
+            int sec = (int)( timeLeft.TotalSeconds % 60f );
 
 
 			if (hour > 0) {
@@ -68,7 +68,7 @@ namespace ThrowIO {
 			}
 
             // Invoked on every refresh while the target has passed, not only the first time.
-            if ( ts.TotalSeconds <= 0 && this.endCallback != null ) {
+            if ( timeLeft.TotalSeconds <= 0 && this.endCallback != null ) {
                 this.endCallback.Invoke ();
             }
         }
