@@ -38,9 +38,7 @@ namespace ThrowIO
                 {
                     byte[] data = File.ReadAllBytes(path);
 
-                    var text = Encoding.UTF8.GetString(data);
-
-                    result = text;
+                    result = Encoding.UTF8.GetString(data);
                 }
             }
             catch (Exception) 
