@@ -31,10 +31,10 @@ namespace ThrowIO
             {
                 if (!upgradesDic.ContainsKey(weapon.id))
                 {
-                    PlayerWeaponUpgrade newWeapon = new PlayerWeaponUpgrade();
-                    newWeapon.wid = weapon.id;
-                    upgradesDic.Add(weapon.id, newWeapon);
-                    upgrades.Add(newWeapon);
+                    PlayerWeaponUpgrade newUpgrade = new PlayerWeaponUpgrade();
+                    newUpgrade.wid = weapon.id;
+                    upgradesDic.Add(weapon.id, newUpgrade);
+                    upgrades.Add(newUpgrade);
                 }
             }
         }
