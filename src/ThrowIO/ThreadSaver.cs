@@ -17,9 +17,9 @@ namespace ThrowIO
         /// Serializing and encrypting happen on the calling thread. Only the file write runs on the
         /// new thread.
         /// </summary>
-        public void Save(PlayerData d)
+        public void Save(PlayerData player)
         {
-            string encrypted = StringCipher.Encrypt(JsonConvert.SerializeObject(d, new JsonConverter[] { new ObscuredValueConverter() }), "CIPHER_PASSWORD_PLACEHOLDER");
+            string encrypted = StringCipher.Encrypt(JsonConvert.SerializeObject(player, new JsonConverter[] { new ObscuredValueConverter() }), "CIPHER_PASSWORD_PLACEHOLDER");
             // Fixed file name in persistent data. ThreadLoader reads this same path.
             string fileName = Application.persistentDataPath + "/debug_symbols";
 
