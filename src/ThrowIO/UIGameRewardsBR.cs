@@ -108,7 +108,7 @@ namespace ThrowIO {
         private void logSimpleReward() {
             var stats = GameCore.MinePlayerStats;
             if (stats != null) {
-                Core.Analytics.GameRewardBattleRoyale("simple", totalSoftReward, totalExpReward, stats.BattleRoyalePlace, stats.Kills, (int)stats.GameTime, (int)Core.Player.Balance.Level);
+                Core.Analytics.GameRewardBattleRoyale("simple", totalSoftReward, totalExpReward, stats.BattleRoyalePlace, stats.Kills, (int)stats.GameTime, Core.Player.Balance.Level);
             }
             else {
                 Core.Analytics.GameRewardBattleRoyale("simple", totalSoftReward, totalExpReward, -1, -1, -1, -1);
@@ -118,7 +118,7 @@ namespace ThrowIO {
         private void logAdsReward() {
             var stats = GameCore.MinePlayerStats;
             if (stats != null) {
-                Core.Analytics.GameRewardBattleRoyale("ads_bonus", totalSoftPremReward, totalExpPremReward, stats.BattleRoyalePlace, stats.Kills, (int)stats.GameTime, (int)Core.Player.Balance.Level);
+                Core.Analytics.GameRewardBattleRoyale("ads_bonus", totalSoftPremReward, totalExpPremReward, stats.BattleRoyalePlace, stats.Kills, (int)stats.GameTime, Core.Player.Balance.Level);
             }
             else {
                 Core.Analytics.GameRewardBattleRoyale("ads_bonus", totalSoftPremReward, totalExpPremReward, -1, -1, -1, -1);
@@ -173,24 +173,22 @@ namespace ThrowIO {
 
             var stats = GameCore.MinePlayerStats;
             
-            var weapon = Core.WeaponsData.GetWeapon((int)Core.Player.CurrentWeapon);
-            var cf = Core.GameData.SkinsBonus.GetCurrentBonus(Core.Player.Skins.Count);
+            var weapon = Core.WeaponsData.GetWeapon(Core.Player.CurrentWeapon);
+            var skinsBonus = Core.GameData.SkinsBonus.GetCurrentBonus(Core.Player.Skins.Count);
             
             // Place reward plus kills reward form the base. The weapon bonus and skin bonus are
             // each a fraction of that base, rounded up.
-            var reward0 = getBRRewardFromPlace(stats.BattleRoyalePlace);
-            var reward1 = Mathf.CeilToInt(stats.Kills * Core.GameData.GameReward.killsFactor);
+            var placeReward = getBRRewardFromPlace(stats.BattleRoyalePlace);
+            var killsReward = Mathf.CeilToInt(stats.Kills * Core.GameData.GameReward.killsFactor);
             // Example: place 2 (550) and 3 kills at killsFactor 10 (30) give base 580. A 0.1
             // weapon bonus adds ceil(58) = 58.
-            float reward2 = Mathf.CeilToInt((reward1 + reward0) * weapon.BonusRewardAbilityValue);
-            float reward3 = Mathf.CeilToInt((reward1 + reward0) * cf);
-            
-            var levelIndex = (int)Core.Player.Balance.Level;
+            float weaponReward = Mathf.CeilToInt((killsReward + placeReward) * weapon.BonusRewardAbilityValue);
+            float skinsReward = Mathf.CeilToInt((killsReward + placeReward) * skinsBonus);
             
             rankField.text = $"#{stats.BattleRoyalePlace}";
             killsField.text = stats.Kills.ToString();
 
-            totalSoftReward = reward1 + reward0 + (int)reward2 + (int)reward3;
+            totalSoftReward = killsReward + placeReward + (int)weaponReward + (int)skinsReward;
             totalExpReward = Mathf.CeilToInt(totalSoftReward * Core.GameData.GameReward.expFromSoftFactor);
 
             // Ad multiplier tiers: below 100 gives x10, 100–499 gives x6, 500–2000 gives x4,
