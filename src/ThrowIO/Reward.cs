@@ -46,7 +46,7 @@ namespace ThrowIO
                     foreach (var weapon in Core.WeaponsData.Weapons)
                     {
                         // Weapons 41 and 42 are never given as random rewards.
-                        if (!Core.Player.HasWeapon(weapon.id) && weapon.id != 41 && weapon.id != 42)
+                        if (!Core.Player.HasWeapon(weapon.id) && weapon.id != WeaponId.Claw && weapon.id != WeaponId.Spicy)
                         {
                             weapons.Add(weapon.id);
                             if (weapons.Count >= 5)
@@ -55,8 +55,7 @@ namespace ThrowIO
                     }
                     if (weapons.Count > 0)
                     {
-                        var weaponId = weapons[Random.Range(0, weapons.Count)];
-                        valueInt = weaponId;
+                        valueInt = weapons[Random.Range(0, weapons.Count)];
                         RandomRewardInitialized = true;
                     }
                     else
@@ -70,7 +69,7 @@ namespace ThrowIO
                     foreach (var skin in Core.GameData.Skins)
                     {
                         // Look 25 is never given as a random reward.
-                        if (!Core.Player.HasSkin(skin.id) && skin.id != 25)
+                        if (!Core.Player.HasSkin(skin.id) && skin.id != SkinId.Scorch)
                         {
                             skins.Add(skin.id);
                             if (skins.Count >= 5)
@@ -79,8 +78,7 @@ namespace ThrowIO
                     }
                     if (skins.Count > 0)
                     {
-                        var skinId = skins[Random.Range(0, skins.Count)];
-                        valueInt = skinId;
+                        valueInt = skins[Random.Range(0, skins.Count)];
                         RandomRewardInitialized = true;
                     }
                     else
@@ -197,7 +195,7 @@ namespace ThrowIO
                         var skins = new List<int>();
                         foreach (var skin in Core.GameData.Skins)
                         {
-                            if (!Core.Player.HasSkin(skin.id) && skin.id != 25)
+                            if (!Core.Player.HasSkin(skin.id) && skin.id != SkinId.Scorch)
                             {
                                 skins.Add(skin.id);
                                 if (skins.Count >= 5)
@@ -226,7 +224,7 @@ namespace ThrowIO
                         var weapons = new List<int>();
                         foreach (var weapon in Core.WeaponsData.Weapons)
                         {
-                            if (!Core.Player.HasWeapon(weapon.id) && weapon.id != 41 && weapon.id != 42)
+                            if (!Core.Player.HasWeapon(weapon.id) && weapon.id != WeaponId.Claw && weapon.id != WeaponId.Spicy)
                             {
                                 weapons.Add(weapon.id);
                                 if (weapons.Count >= 5)
