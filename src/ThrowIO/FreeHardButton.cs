@@ -72,11 +72,11 @@ namespace ThrowIO
 
 		private void updateState()
 		{
-			DateTime dateTime = new DateTime(Core.Player.Timers.freeHardPickup);
-			TimeSpan timeSpan = Core.Time.serverTime - dateTime;
+			DateTime lastPickup = new DateTime(Core.Player.Timers.freeHardPickup);
+			TimeSpan sinceLastPickup = Core.Time.serverTime - lastPickup;
 			// After the long period since the last pickup the count resets, so a player returning
 			// after the big period gets a fresh set of pickups.
-			bool bigPeriodPassed = timeSpan.TotalSeconds > Core.GameData.CaseSettings.advHardBigPeriod;
+			bool bigPeriodPassed = sinceLastPickup.TotalSeconds > Core.GameData.CaseSettings.advHardBigPeriod;
 			int pickupsCount = Core.Player.Timers.numberOfHardPickups;
 			if (bigPeriodPassed)
 			{
@@ -84,7 +84,7 @@ namespace ThrowIO
 				setState(ButtonState.Active);
 				return;
 			}
-			bool periodPassed = timeSpan.TotalSeconds > Core.GameData.CaseSettings.advHardPeriod;
+			bool periodPassed = sinceLastPickup.TotalSeconds > Core.GameData.CaseSettings.advHardPeriod;
 			bool hasPickupsLeft = pickupsCount < Core.GameData.CaseSettings.advHardNumber;
 			if (periodPassed && hasPickupsLeft)
 			{
@@ -93,7 +93,7 @@ namespace ThrowIO
 			}
 			// Example: with advHardPeriod 300 and the limit reached, the target is the last pickup
 			// plus advHardBigPeriod instead of plus 300 seconds.
-			timeTarget = ((!hasPickupsLeft) ? dateTime.AddSeconds(Core.GameData.CaseSettings.advHardBigPeriod) : dateTime.AddSeconds(Core.GameData.CaseSettings.advHardPeriod));
+			timeTarget = ((!hasPickupsLeft) ? lastPickup.AddSeconds(Core.GameData.CaseSettings.advHardBigPeriod) : lastPickup.AddSeconds(Core.GameData.CaseSettings.advHardPeriod));
 			setState(ButtonState.Timer);
 			updateTimer();
 		}
@@ -110,12 +110,12 @@ namespace ThrowIO
 
 		private void updateTimer()
 		{
-			TimeSpan timeSpan = timeTarget - Core.Time.serverTime;
+			TimeSpan timeLeft = timeTarget - Core.Time.serverTime;
 			// TotalHours is truncated, so 1.9 hours shows as 1h and minutes and seconds carry the
 			// remainder.
-			int hours = (int)timeSpan.TotalHours;
-			int minutes = (int)(timeSpan.TotalMinutes % 60.0);
-			int seconds = (int)(timeSpan.TotalSeconds % 60.0);
+			int hours = (int)timeLeft.TotalHours;
+			int minutes = (int)(timeLeft.TotalMinutes % 60.0);
+			int seconds = (int)(timeLeft.TotalSeconds % 60.0);
 			if (hours > 0)
 			{
 				timerField.text = $"{StringsCache.GetNumberWithZero(hours)}h {StringsCache.GetNumberWithZero(minutes)}m {StringsCache.GetNumberWithZero(seconds)}s";
@@ -126,7 +126,7 @@ namespace ThrowIO
 			}
 			// Once the target passes, re-evaluating switches the button to Active without waiting
 			// for a click.
-			if (timeSpan.TotalSeconds <= 0.0)
+			if (timeLeft.TotalSeconds <= 0.0)
 			{
 				updateState();
 			}
@@ -150,7 +150,7 @@ namespace ThrowIO
 		{
 			// Setting Disabled and the request flag before the ad blocks repeat clicks while the
 			// ad is showing.
-			if (state != ButtonState.Timer && state != ButtonState.Disabled && !adsIsRequested && state == ButtonState.Active)
+			if (state == ButtonState.Active && !adsIsRequested)
 			{
 				state = ButtonState.Disabled;
 				adsIsRequested = true;

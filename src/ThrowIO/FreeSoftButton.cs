@@ -68,9 +68,9 @@ namespace ThrowIO
 
 		private void updateState()
 		{
-			DateTime dateTime = new DateTime(Core.Player.Timers.freeSoftPickup);
-			TimeSpan timeSpan = Core.Time.serverTime - dateTime;
-			bool bigPeriodPassed = timeSpan.TotalSeconds > Core.GameData.CaseSettings.advSoftBigPeriod;
+			DateTime lastPickup = new DateTime(Core.Player.Timers.freeSoftPickup);
+			TimeSpan sinceLastPickup = Core.Time.serverTime - lastPickup;
+			bool bigPeriodPassed = sinceLastPickup.TotalSeconds > Core.GameData.CaseSettings.advSoftBigPeriod;
 			int pickupsCount = Core.Player.Timers.numberOfSoftPickups;
 			// The reward amount is refreshed on every state check, so changed settings show up
 			// without re-enabling.
@@ -83,7 +83,7 @@ namespace ThrowIO
 				setState(ButtonState.Active);
 				return;
 			}
-			bool periodPassed = timeSpan.TotalSeconds > Core.GameData.CaseSettings.advSoftPeriod;
+			bool periodPassed = sinceLastPickup.TotalSeconds > Core.GameData.CaseSettings.advSoftPeriod;
 			bool hasPickupsLeft = pickupsCount < Core.GameData.CaseSettings.advSoftNumber;
 			if (periodPassed && hasPickupsLeft)
 			{
@@ -92,7 +92,7 @@ namespace ThrowIO
 			}
 			// When no pickups remain the wait runs to the end of the big period, otherwise only to
 			// the end of the short period.
-			timeTarget = ((!hasPickupsLeft) ? dateTime.AddSeconds(Core.GameData.CaseSettings.advSoftBigPeriod) : dateTime.AddSeconds(Core.GameData.CaseSettings.advSoftPeriod));
+			timeTarget = ((!hasPickupsLeft) ? lastPickup.AddSeconds(Core.GameData.CaseSettings.advSoftBigPeriod) : lastPickup.AddSeconds(Core.GameData.CaseSettings.advSoftPeriod));
 			setState(ButtonState.Timer);
 			updateTimer();
 		}
@@ -108,11 +108,11 @@ namespace ThrowIO
 
 		private void updateTimer()
 		{
-			TimeSpan timeSpan = timeTarget - Core.Time.serverTime;
+			TimeSpan timeLeft = timeTarget - Core.Time.serverTime;
 			// Hours are truncated toward zero; below one hour only minutes and seconds are shown.
-			int hours = (int)timeSpan.TotalHours;
-			int minutes = (int)(timeSpan.TotalMinutes % 60.0);
-			int seconds = (int)(timeSpan.TotalSeconds % 60.0);
+			int hours = (int)timeLeft.TotalHours;
+			int minutes = (int)(timeLeft.TotalMinutes % 60.0);
+			int seconds = (int)(timeLeft.TotalSeconds % 60.0);
 			if (hours > 0)
 			{
 				timerField.text = $"{StringsCache.GetNumberWithZero(hours)}h {StringsCache.GetNumberWithZero(minutes)}m {StringsCache.GetNumberWithZero(seconds)}s";
@@ -122,7 +122,7 @@ namespace ThrowIO
 				timerField.text = $"{StringsCache.GetNumberWithZero(minutes)}m {StringsCache.GetNumberWithZero(seconds)}s";
 			}
 			// A finished countdown immediately re-runs the state check.
-			if (timeSpan.TotalSeconds <= 0.0)
+			if (timeLeft.TotalSeconds <= 0.0)
 			{
 				updateState();
 			}
