@@ -231,39 +231,39 @@ namespace ThrowIO
                 return;
             }
 
-            string f = locFile.text;
+            string text = locFile.text;
 
             Resources.UnloadAsset(locFile);
 
             langs.Clear();
 
-            int l = 0;
+            int index = 0;
 
-            foreach (var pl in languages)
+            foreach (var language in languages)
             {
-                langs.Add(pl, new LangData(l, pl));
-                l++;
+                langs.Add(language, new LangData(index, language));
+                index++;
             }
 
             lang = langs[languages[0]];
 
-            string[] lines = f.Split('\n');
+            string[] lines = text.Split('\n');
 
             for (int i = 1; i < lines.Length; i++)
             {
                 lines[i] = lines[i].Replace("<newline>", "\n");
 
-                string[] s_vals = lines[i].Trim().Split('\t');
+                string[] values = lines[i].Trim().Split('\t');
 
-                if (s_vals.Length == 0) continue;
+                if (values.Length == 0) continue;
 
 
-                string key = s_vals[0];
-                int valsLen = Math.Min(s_vals.Length, languages.Count + 1);
+                string key = values[0];
+                int valsLen = Math.Min(values.Length, languages.Count + 1);
 
                 for (int v = 1; v < valsLen; v++)
                 {
-                    langs[languages[v - 1]].cues.Add(key, new CueData(key, s_vals[v]));
+                    langs[languages[v - 1]].cues.Add(key, new CueData(key, values[v]));
                 }
             }
 
