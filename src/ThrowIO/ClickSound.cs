@@ -10,14 +10,14 @@ namespace ThrowIO
 		/// </summary>
 		private void Awake()
 		{
-			Button component = GetComponent<Button>();
-			if (component == null)
+			Button button = GetComponent<Button>();
+			if (button == null)
 			{
 				Debug.LogError("No button component");
 			}
 			else
 			{
-				component.onClick.AddListener(delegate
+				button.onClick.AddListener(delegate
 				{
 					// Audio may be missing, for example before the core starts, and then the click
 					// is silent.

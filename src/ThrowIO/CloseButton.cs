@@ -14,10 +14,10 @@ namespace ThrowIO
 			{
 				// The parent is looked up on each click, so moving the button to another panel
 				// needs no setup.
-				UIBase componentInParent = GetComponentInParent<UIBase>();
-				if (componentInParent != null)
+				UIBase panel = GetComponentInParent<UIBase>();
+				if (panel != null)
 				{
-					componentInParent.Hide();
+					panel.Hide();
 				}
 			});
 		}

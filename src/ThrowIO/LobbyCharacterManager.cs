@@ -113,8 +113,7 @@ namespace ThrowIO
 		{
 			if (instance != null && instance.playerSpawns != null)
 			{
-				CharSkin[] array = instance.playerSpawns;
-				foreach (CharSkin charSkin in array)
+				foreach (CharSkin charSkin in instance.playerSpawns)
 				{
 					if (charSkin != null)
 					{

@@ -53,7 +53,7 @@ namespace ThrowIO
 			RectTransform parentRect = base.transform.parent as RectTransform;
 			// Converts screen pixels to canvas units; example: with a 1920 px screen on a 960 unit
 			// canvas the factor is 2.
-			screenFactor = (float)Screen.width / parentRect.rect.width;
+			screenFactor = Screen.width / parentRect.rect.width;
 			t = (base.transform as RectTransform);
 			levelUpText.SetActive(value: false);
 		}

@@ -26,17 +26,17 @@ namespace ThrowIO {
 		}
 
 		private void fillPanel () {
-			var list = new List<CharacterStats> ( GameCore.PlayersStats.Values );
+			var playersStats = new List<CharacterStats> ( GameCore.PlayersStats.Values );
 			// Sorted by kills, most first. List.Sort is unstable, so players with equal kills may
 			// appear in any order.
-			list.Sort ( ( CharacterStats x, CharacterStats y ) => {
+			playersStats.Sort ( ( CharacterStats x, CharacterStats y ) => {
 				return y.Kills.CompareTo ( x.Kills );
 			} );
 			for ( int i = 0; i < this.playerItems.Length; i++ ) {
                 var item = this.playerItems [ i ];
                 // Extra slots are hidden, and players beyond the number of slots are not shown.
-                if ( list.Count > i ) {
-					var stat = list [ i ];
+                if ( playersStats.Count > i ) {
+					var stat = playersStats [ i ];
 					var sprite = Core.GameData.GetIconBySkin(stat.SkinId);
 					item.SetActive ( true );
 					item.SetPlayerData ( stat.PlayerName, stat.Kills, stat.Deaths, sprite, stat.IsMine );
