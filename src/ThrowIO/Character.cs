@@ -146,7 +146,7 @@ namespace ThrowIO
 			get
 			{
 				// Scale grows by 5% per level and reaches its cap of 2.5 at level 30.
-				return 1f + Mathf.Clamp((float)gameLevel * 0.05f, 0f, 1.5f);
+				return 1f + Mathf.Clamp(gameLevel * 0.05f, 0f, 1.5f);
 			}
 		}
 
@@ -324,15 +324,15 @@ namespace ThrowIO
 			}
 			// Killing a higher-level victim adds 50% per level of difference; killing a
 			// lower-level one adds no bonus.
-			int num = victimLevel - gameLevel;
-			float num2 = ((num <= 0) ? 0f : ((float)num * 0.5f));
+			int levelDifference = victimLevel - gameLevel;
+			float bonusFactor = ((levelDifference <= 0) ? 0f : (levelDifference * 0.5f));
 			// The base reward is a share of targetExp that falls by 3% per level, from 60% down to
 			// 10%. For example, at level 2 the share is 0.54 of 200, which is 108 exp; killing a
 			// level 4 victim adds 100% more, for 216.
-			float num3 = 0.6f - Mathf.Clamp((float)gameLevel * 0.03f, 0f, 0.5f);
-			int num4 = Mathf.RoundToInt((float)targetExp * num3);
-			num4 += Mathf.RoundToInt((float)num4 * num2);
-			AddExp(num4);
+			float expShare = 0.6f - Mathf.Clamp(gameLevel * 0.03f, 0f, 0.5f);
+			int exp = Mathf.RoundToInt(targetExp * expShare);
+			exp += Mathf.RoundToInt(exp * bonusFactor);
+			AddExp(exp);
 		}
 
 		public void AddExp(int exp)
