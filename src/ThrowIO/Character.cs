@@ -941,46 +941,46 @@ namespace ThrowIO
 
 		private void checkPoints()
 		{
-			float c = scaleFactor;
-			int num = 0;
+			float radius = scaleFactor;
+			int ring = 0;
 			// The pickup search walks outward from an integer cell near the character, one ring
 			// per pass, and stops after the first ring that has no point within scaleFactor;
 			// larger characters therefore collect from a wider radius.
-			int num2 = (int)t.position.x + (int)t.position.x % 2;
-			int num3 = (int)t.position.z + (int)t.position.z % 2;
-			bool flag;
+			int originX = (int)t.position.x + (int)t.position.x % 2;
+			int originZ = (int)t.position.z + (int)t.position.z % 2;
+			bool found;
 			do
 			{
-				flag = false;
-				// Each pass visits the column at x offset num and the row at z offset num,
-				// covering the new L-shaped edge of the square; the num > 0 check keeps the corner
-				// at num == 0 from being visited twice.
-				for (int i = 0; i <= num; i++)
+				found = false;
+				// Each pass visits the column at x offset ring and the row at z offset ring,
+				// covering the new L-shaped edge of the square; the ring > 0 check keeps the corner
+				// at ring == 0 from being visited twice.
+				for (int i = 0; i <= ring; i++)
 				{
-					int num4 = num2 + num;
-					int num5 = num3 + i;
-					if (Utils.CheckPlanarDistance(num4, num5, t.position.x, t.position.z, c))
+					int columnX = originX + ring;
+					int columnZ = originZ + i;
+					if (Utils.CheckPlanarDistance(columnX, columnZ, t.position.x, t.position.z, radius))
 					{
-						flag = true;
-						checkPoint(num4, num5);
+						found = true;
+						checkPoint(columnX, columnZ);
 					}
-					if (num > 0)
+					if (ring > 0)
 					{
-						int num6 = num2 + i;
-						int num7 = num3 + num;
-						if (Utils.CheckPlanarDistance(num6, num7, t.position.x, t.position.z, c))
+						int rowX = originX + i;
+						int rowZ = originZ + ring;
+						if (Utils.CheckPlanarDistance(rowX, rowZ, t.position.x, t.position.z, radius))
 						{
-							flag = true;
-							checkPoint(num6, num7);
+							found = true;
+							checkPoint(rowX, rowZ);
 						}
 					}
 				}
-				if (flag)
+				if (found)
 				{
-					num++;
+					ring++;
 				}
 			}
-			while (flag);
+			while (found);
 		}
 
 		private void checkPoint(int x, int z)
