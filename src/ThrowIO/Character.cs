@@ -82,7 +82,7 @@ namespace ThrowIO
 
 		private PlayerDataUI playerUI;
 
-		private AudioListener audioListenet;
+		private AudioListener audioListener;
 
 		private Vector3 syncedPosition;
 
@@ -228,7 +228,7 @@ namespace ThrowIO
 			rb = GetComponent<Rigidbody>();
 			photonView = GetComponent<PhotonView>();
 			input = GetComponent<PlayerInput>();
-			audioListenet = GetComponent<AudioListener>();
+			audioListener = GetComponent<AudioListener>();
 		}
 
 		private void initPlayerUI()
@@ -248,9 +248,9 @@ namespace ThrowIO
 
 		private void initAudio()
 		{
-			if (audioListenet != null)
+			if (audioListener != null)
 			{
-				audioListenet.enabled = (photonView.isMine && !isBot);
+				audioListener.enabled = (photonView.isMine && !isBot);
 			}
 		}
 
@@ -398,7 +398,7 @@ namespace ThrowIO
 				CharCamera.SetCharacter(active ? this : null);
 			}
 			skin.SetActive(active);
-			if ((bool)charController)
+			if (charController)
 			{
 				charController.enabled = active;
 			}
@@ -651,7 +651,7 @@ namespace ThrowIO
 			{
 				gameObject.SetActive(false);
 			}
-			for (int j = 0; j < (int)health && j < healthObjects.Length; j++)
+			for (int j = 0; j < health && j < healthObjects.Length; j++)
 			{
 				healthObjects[j].SetActive(true);
 			}
@@ -826,8 +826,7 @@ namespace ThrowIO
 					// follows the level's chosen facing and not the world's z axis.
 					Quaternion to = Quaternion.LookRotation(forwardDirection.TransformDirection(localMoveInput).normalized);
 					t.rotation = Quaternion.RotateTowards(t.rotation, to, deltaTime * 540f);
-					float num = moveSpeed;
-					velocity = t.forward * num;
+					velocity = t.forward * moveSpeed;
 				}
 				else
 				{
@@ -1055,7 +1054,7 @@ namespace ThrowIO
 		{
 			// The counter counts the kills that follow the first one within 6 s: 1 means a double
 			// kill, 2 a triple kill, 3 a mega kill, and 4 or more a butcher.
-			if (Time.time - lastKillTime <= 6f)
+			if (Time.time - lastKillTime <= killStreakTime)
 			{
 				killStreakCounter++;
 			}
