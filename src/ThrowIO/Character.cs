@@ -239,10 +239,10 @@ namespace ThrowIO
 
 		private void initForwardDirection()
 		{
-			GameObject gameObject = GameObject.FindGameObjectWithTag("ForwardDirection");
-			if (gameObject != null)
+			GameObject forwardObject = GameObject.FindGameObjectWithTag("ForwardDirection");
+			if (forwardObject != null)
 			{
-				forwardDirection = gameObject.transform;
+				forwardDirection = forwardObject.transform;
 			}
 		}
 
@@ -515,18 +515,18 @@ namespace ThrowIO
 
 		public void ApplyHit(int toCharViewId, short damage, bool poisonAttack, bool candyPoisonAttack, bool isCritical)
 		{
-			PhotonView photonView = PhotonView.Find(toCharViewId);
-			if (photonView != null)
+			PhotonView targetView = PhotonView.Find(toCharViewId);
+			if (targetView != null)
 			{
-				Character component = photonView.GetComponent<Character>();
-				if (component != null)
+				Character target = targetView.GetComponent<Character>();
+				if (target != null)
 				{
 					if (isMine)
 					{
 						Core.Quests.Trigger(QuestType.q_make_n_hits, 1);
 					}
-					component.ApplyDamage(damage, this, isCritical, poisonAttack, candyPoisonAttack, false);
-					GameCore.AddHit(this.photonView.viewID);
+					target.ApplyDamage(damage, this, isCritical, poisonAttack, candyPoisonAttack, false);
+					GameCore.AddHit(photonView.viewID);
 				}
 				else
 				{
@@ -623,18 +623,18 @@ namespace ThrowIO
 		[PunRPC]
 		private void RpcCountKillFor(int killerViewId, bool isCriticalDamage)
 		{
-			PhotonView photonView = PhotonView.Find(killerViewId);
-			if (photonView != null)
+			PhotonView killerView = PhotonView.Find(killerViewId);
+			if (killerView != null)
 			{
-				Character component = photonView.GetComponent<Character>();
-				if (component != null)
+				Character killer = killerView.GetComponent<Character>();
+				if (killer != null)
 				{
-					component.addKill();
-					component.AddKillExp(gameLevel);
+					killer.addKill();
+					killer.AddKillExp(gameLevel);
 					addDeath();
 					if (onKill != null)
 					{
-						onKill(component, this);
+						onKill(killer, this);
 					}
 				}
 			}
@@ -647,9 +647,9 @@ namespace ThrowIO
 				onChangeHealth(health, maxHealth, armor, maxArmor);
 			}
 			GameObject[] healthObjects = playerUI.healthObjects;
-			foreach (GameObject gameObject in healthObjects)
+			foreach (GameObject healthObject in healthObjects)
 			{
-				gameObject.SetActive(false);
+				healthObject.SetActive(false);
 			}
 			for (int j = 0; j < health && j < healthObjects.Length; j++)
 			{
@@ -872,20 +872,20 @@ namespace ThrowIO
 
 		private void updateCloudParticles(float deltaTime)
 		{
-			bool flag = true;
-			float num = Vector2.SignedAngle(input.Move, Vector2.up);
+			bool emit = true;
+			float moveAngle = Vector2.SignedAngle(input.Move, Vector2.up);
 			// Clouds show only in the first 0.3 s after starting to move or after a turn of more
 			// than 50 degrees, emitted at most every 0.07 s.
-			if (Mathf.Approximately(velocity.magnitude, 0f) || Mathf.Abs(num - prevAngle) > 50f)
+			if (Mathf.Approximately(velocity.magnitude, 0f) || Mathf.Abs(moveAngle - prevAngle) > 50f)
 			{
-				flag = false;
+				emit = false;
 				nonZeroVelocityTimer = 0f;
 			}
 			prevVelocity = velocity.magnitude;
-			prevAngle = num;
+			prevAngle = moveAngle;
 			nonZeroVelocityTimer += deltaTime;
 			cloudParticlesTimer += deltaTime;
-			if (nonZeroVelocityTimer < 0.3f && flag && cloudParticlesTimer > 0.07f)
+			if (nonZeroVelocityTimer < 0.3f && emit && cloudParticlesTimer > 0.07f)
 			{
 				cloudParticles.Emit(1);
 				cloudParticlesTimer = 0f;
@@ -1005,8 +1005,8 @@ namespace ThrowIO
 
 		private void syncPosition(float deltaTime)
 		{
-			Vector3 vector = Vector3.MoveTowards(t.position, syncedPosition, moveSpeed * deltaTime);
-			Vector3 vector2 = vector - t.position;
+			Vector3 nextPosition = Vector3.MoveTowards(t.position, syncedPosition, moveSpeed * deltaTime);
+			Vector3 step = nextPosition - t.position;
 			// Remote characters that are more than 3 units from the synced spot jump there; closer
 			// ones move toward it at moveSpeed.
 			if (!Utils.CheckPlanarDistance(t.position, syncedPosition, 3f))
@@ -1015,19 +1015,19 @@ namespace ThrowIO
 			}
 			else
 			{
-				rb.MovePosition(vector);
+				rb.MovePosition(nextPosition);
 			}
-			if (vector2 != Vector3.zero)
+			if (step != Vector3.zero)
 			{
-				Quaternion to = Quaternion.LookRotation(vector2);
+				Quaternion to = Quaternion.LookRotation(step);
 				t.rotation = Quaternion.RotateTowards(t.rotation, to, deltaTime * 540f);
 			}
 			else
 			{
 				Vector3 eulerAngles = t.eulerAngles;
 				eulerAngles.y = syncedRotationY;
-				Quaternion to2 = Quaternion.Euler(eulerAngles);
-				t.rotation = Quaternion.RotateTowards(t.rotation, to2, deltaTime * 540f);
+				Quaternion syncedRotation = Quaternion.Euler(eulerAngles);
+				t.rotation = Quaternion.RotateTowards(t.rotation, syncedRotation, deltaTime * 540f);
 			}
 		}
 
@@ -1164,18 +1164,18 @@ namespace ThrowIO
 		private void OnCollisionEnter(Collision collision)
 		{
 			Collider collider = collision.collider;
-			if (!(collider.tag != "Player"))
+			if (collider.tag == "Player")
 			{
-				Character component = collider.GetComponent<Character>();
-				if (!(component == null) && !component.isDead && !isDead)
+				Character other = collider.GetComponent<Character>();
+				if (other != null && !other.isDead && !isDead)
 				{
 					// Both characters are pushed apart along the line through their midpoint, each
 					// with its own collisionForce.
-					Vector3 vector = (t.position + component.t.position) / 2f;
-					Vector3 normalized = (t.position - vector).normalized;
-					Vector3 normalized2 = (component.t.position - vector).normalized;
-					collisionVelocity = normalized * collisionForce;
-					component.collisionVelocity = normalized2 * component.collisionForce;
+					Vector3 midpoint = (t.position + other.t.position) / 2f;
+					Vector3 pushDirection = (t.position - midpoint).normalized;
+					Vector3 otherPushDirection = (other.t.position - midpoint).normalized;
+					collisionVelocity = pushDirection * collisionForce;
+					other.collisionVelocity = otherPushDirection * other.collisionForce;
 				}
 			}
 		}
