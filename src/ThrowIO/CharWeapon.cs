@@ -14,12 +14,12 @@ namespace ThrowIO
         private float reloadTimeAbilityBonus;
         private float damageAbilityBonus;
 
-        private WeaponInSlot _charWeapon;
+        private WeaponInSlot _chosenSlot;
         private int playerLayer;
         public WeaponInSlot chosenSlot
         {
-            get { return _charWeapon; }
-            set { _charWeapon = value; }
+            get { return _chosenSlot; }
+            set { _chosenSlot = value; }
 
         }
 
@@ -53,7 +53,7 @@ namespace ThrowIO
         public void SetWeapon(int weaponId)
         {
             WeaponData data = null;
-            var charWeapon = new WeaponInSlot();
+            var slot = new WeaponInSlot();
             if (weaponId > 0)
             {
                 if (character.isMine)
@@ -66,18 +66,18 @@ namespace ThrowIO
                 {
                     data = Core.WeaponsData.GetWeapon(weaponId);
                 }
-                charWeapon.data = data;
-                charWeapon.view = Core.WeaponsData.GetView(weaponId);
+                slot.data = data;
+                slot.view = Core.WeaponsData.GetView(weaponId);
                 // For example, 2 shots per second gives a 0.5 s delay. A value of 0 would make the
                 // delay infinite.
-                charWeapon.shotDelay = 1f / data.shotsPerSecond;
-                charWeapon.shotDelayCounter = 0f;
+                slot.shotDelay = 1f / data.shotsPerSecond;
+                slot.shotDelayCounter = 0f;
                 // The table stores spread as a percent, so 15 becomes 0.15.
-                charWeapon.fireSpread = data.fireSpread / 100f;
-                charWeapon.damage = data.damage;
-                charWeapon.distance = Core.WeaponsData.baseBulletTravelDistance;
+                slot.fireSpread = data.fireSpread / 100f;
+                slot.damage = data.damage;
+                slot.distance = Core.WeaponsData.baseBulletTravelDistance;
             }
-            chosenSlot = charWeapon;
+            chosenSlot = slot;
         }
 
         public void update(float deltaTime)
