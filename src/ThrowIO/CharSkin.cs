@@ -235,14 +235,10 @@ namespace ThrowIO
         /// </summary>
         public void SpawnGiftBullets(WeaponInSlot weaponSlot, Character owner, Vector3 fromPosition, Character dontTouchThisCharacter)
         {
-            var right = Vector3.right;
-            var left = Vector3.left;
-            var forward = Vector3.forward;
-            var back = Vector3.back;
-            spawnBullet(right, fromPosition, fromPosition, weaponSlot, owner, dontTouchThisCharacter);
-            spawnBullet(left, fromPosition, fromPosition, weaponSlot, owner, dontTouchThisCharacter);
-            spawnBullet(forward, fromPosition, fromPosition, weaponSlot, owner, dontTouchThisCharacter);
-            spawnBullet(back, fromPosition, fromPosition, weaponSlot, owner, dontTouchThisCharacter);
+            spawnBullet(Vector3.right, fromPosition, fromPosition, weaponSlot, owner, dontTouchThisCharacter);
+            spawnBullet(Vector3.left, fromPosition, fromPosition, weaponSlot, owner, dontTouchThisCharacter);
+            spawnBullet(Vector3.forward, fromPosition, fromPosition, weaponSlot, owner, dontTouchThisCharacter);
+            spawnBullet(Vector3.back, fromPosition, fromPosition, weaponSlot, owner, dontTouchThisCharacter);
         }
 
         public void onBulletDestroyed(Bullet bullet)
@@ -275,8 +271,8 @@ namespace ThrowIO
                 yield break;
             }
             var bulletType = weaponSlot.data.specialBullet;
-            Vector3 lbullet;
-            Vector3 rbullet;
+            Vector3 rightStart;
+            Vector3 leftStart;
             Vector3 left;
             Vector3 forward;
             Vector3 back;
@@ -291,10 +287,10 @@ namespace ThrowIO
                     break;
                 case BulletType.DoubleTogether:
                     // The two bullets are 0.7 units apart, centred on the character.
-                    lbullet = t.position + t.right * 0.35f;
-                    rbullet = t.position - t.right * 0.35f;
-                    spawnBullet(t.forward, lbullet, weaponView.transform.position, weaponSlot, owner, null);
-                    spawnBullet(t.forward, rbullet, weaponView.transform.position, weaponSlot, owner, null);
+                    rightStart = t.position + t.right * 0.35f;
+                    leftStart = t.position - t.right * 0.35f;
+                    spawnBullet(t.forward, rightStart, weaponView.transform.position, weaponSlot, owner, null);
+                    spawnBullet(t.forward, leftStart, weaponView.transform.position, weaponSlot, owner, null);
                     break;
                 case BulletType.DoubleOneByOne:
                     spawnBullet(t.forward, t.position, weaponView.transform.position, weaponSlot, owner, null);
