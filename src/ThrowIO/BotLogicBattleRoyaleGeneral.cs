@@ -194,12 +194,12 @@ namespace ThrowIO
 
             timerAfterShoot += deltaTime;
 
-            var newRingRadius = GameModeBattleRoyale.ring.radius;
+            var ringRadius = GameModeBattleRoyale.ring.radius;
             // Threshold shrinks with the ring: radius 500 gives 0.9, radius 100 gives the lower
             // clamp 0.7, and any radius up to about 167 also gives 0.7.
-            float chaseDistance = Mathf.Clamp(1f - 50f / newRingRadius, 0.7f, 0.9f);
+            float edgeFraction = Mathf.Clamp(1f - 50f / ringRadius, 0.7f, 0.9f);
             
-            if (GameModeBattleRoyale.ring.IsNotCloserThan(t, chaseDistance))
+            if (GameModeBattleRoyale.ring.IsNotCloserThan(t, edgeFraction))
             {
                 // Leaving the ring edge beats collision steering, so the override is cancelled.
                 inputOverrideByCollisionTimer = 0f;
