@@ -145,12 +145,12 @@ namespace ThrowIO
             pivot.localRotation = Quaternion.identity;
             t.rotation = Quaternion.LookRotation(direction);
 
-            float rb_speed_factor = 1f;
+            float speedFactor = 1f;
             // Non-bot throws fly 1.4 times faster. BulletSpeed 10 with factor 1 gives 14 for a
             // player and 10 for a bot.
-            if (!owner.isBot) rb_speed_factor = 1.4f;
+            if (!owner.isBot) speedFactor = 1.4f;
 
-            rb.velocity = t.forward * owner.BulletSpeed * weaponData.SpeedBonusAbilityFactor * rb_speed_factor;
+            rb.velocity = t.forward * owner.BulletSpeed * weaponData.SpeedBonusAbilityFactor * speedFactor;
 
             bulletView.position = startPosition;
             bulletView.rotation = startRotation;
