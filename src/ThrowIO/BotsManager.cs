@@ -46,9 +46,9 @@ namespace ThrowIO
 
             // Scene object, so it belongs to the room, not to a player; the prefab name must
             // match.
-            GameObject tempGameObject = PhotonNetwork.InstantiateSceneObject(botName, Vector3.zero, Quaternion.identity, 0, null);
+            GameObject botObject = PhotonNetwork.InstantiateSceneObject(botName, Vector3.zero, Quaternion.identity, 0, null);
             // Random suffix from 1000 to 9999 only labels the object; names can repeat.
-            tempGameObject.name = botName + UnityEngine.Random.Range(1000, 10000);
+            botObject.name = botName + UnityEngine.Random.Range(1000, 10000);
         }
 
         public void OnBotSpawned(BotController bot)
