@@ -59,8 +59,7 @@ namespace ThrowIO
 		{
 			if (target != null)
 			{
-				Transform transform = target.transform;
-				t.position = transform.position;
+				t.position = target.transform.position;
 				if (cam.orthographicSize != targetCamSize)
 				{
 					// Changes by 0.05 world units per second, so a zoom step eases in slowly.
