@@ -10,7 +10,7 @@ namespace ThrowIO
     {
         private ParticleSystem[] particles;
         private int currentIndex;
-        private ParticleSystem tmp;
+        private ParticleSystem particle;
 
         private void Awake()
         {
@@ -21,13 +21,13 @@ namespace ThrowIO
         {
             // Modulo keeps the index in range; throws if no child ParticleSystem exists since
             // Length would be zero.
-            tmp = particles[currentIndex % particles.Length];
-            tmp.transform.position = position;
+            particle = particles[currentIndex % particles.Length];
+            particle.transform.position = position;
             // Subtracting 90 on X tilts the emitter so its local up axis lines up with the given
             // facing.
-            tmp.transform.eulerAngles = rotation - new Vector3(90f, 0f, 0f);
+            particle.transform.eulerAngles = rotation - new Vector3(90f, 0f, 0f);
 
-            tmp.Emit(1);
+            particle.Emit(1);
 
             currentIndex++;
         }
