@@ -23,7 +23,7 @@ namespace ThrowIO
 
         LayerMask obstacleLayerMask;
         Transform localPlayerTransform;
-        Vector2 randomVector2;
+        Vector2 steeringBias;
 
         int obstaclesLayer;
         int playerObstaclesLayer;
@@ -95,8 +95,8 @@ namespace ThrowIO
 
             localPlayerTransform = GameCore.Me.transform;
 
-            randomVector2.x = Random.Range(-0.2f, 0.2f);
-            randomVector2.y = Random.Range(-0.2f, 0.2f);
+            steeringBias.x = Random.Range(-0.2f, 0.2f);
+            steeringBias.y = Random.Range(-0.2f, 0.2f);
         }
 
         public override void update(float deltaTime)
@@ -368,7 +368,7 @@ namespace ThrowIO
                 c.Move.y = localDirection.z;
 
                 //add random steering
-                c.Move = c.Move + randomVector2;
+                c.Move = c.Move + steeringBias;
             }
         }
 
