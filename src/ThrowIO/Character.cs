@@ -82,7 +82,7 @@ namespace ThrowIO
 
 		private PlayerDataUI playerUI;
 
-		private AudioListener audioListenet;
+		private AudioListener audioListener;
 
 		private Vector3 syncedPosition;
 
@@ -146,7 +146,7 @@ namespace ThrowIO
 			get
 			{
 				// Scale grows by 5% per level and reaches its cap of 2.5 at level 30.
-				return 1f + Mathf.Clamp((float)gameLevel * 0.05f, 0f, 1.5f);
+				return 1f + Mathf.Clamp(gameLevel * 0.05f, 0f, 1.5f);
 			}
 		}
 
@@ -228,7 +228,7 @@ namespace ThrowIO
 			rb = GetComponent<Rigidbody>();
 			photonView = GetComponent<PhotonView>();
 			input = GetComponent<PlayerInput>();
-			audioListenet = GetComponent<AudioListener>();
+			audioListener = GetComponent<AudioListener>();
 		}
 
 		private void initPlayerUI()
@@ -239,18 +239,18 @@ namespace ThrowIO
 
 		private void initForwardDirection()
 		{
-			GameObject gameObject = GameObject.FindGameObjectWithTag("ForwardDirection");
-			if (gameObject != null)
+			GameObject forwardObject = GameObject.FindGameObjectWithTag("ForwardDirection");
+			if (forwardObject != null)
 			{
-				forwardDirection = gameObject.transform;
+				forwardDirection = forwardObject.transform;
 			}
 		}
 
 		private void initAudio()
 		{
-			if (audioListenet != null)
+			if (audioListener != null)
 			{
-				audioListenet.enabled = (photonView.isMine && !isBot);
+				audioListener.enabled = (photonView.isMine && !isBot);
 			}
 		}
 
@@ -324,15 +324,15 @@ namespace ThrowIO
 			}
 			// Killing a higher-level victim adds 50% per level of difference; killing a
 			// lower-level one adds no bonus.
-			int num = victimLevel - gameLevel;
-			float num2 = ((num <= 0) ? 0f : ((float)num * 0.5f));
+			int levelDifference = victimLevel - gameLevel;
+			float bonusFactor = ((levelDifference <= 0) ? 0f : (levelDifference * 0.5f));
 			// The base reward is a share of targetExp that falls by 3% per level, from 60% down to
 			// 10%. For example, at level 2 the share is 0.54 of 200, which is 108 exp; killing a
 			// level 4 victim adds 100% more, for 216.
-			float num3 = 0.6f - Mathf.Clamp((float)gameLevel * 0.03f, 0f, 0.5f);
-			int num4 = Mathf.RoundToInt((float)targetExp * num3);
-			num4 += Mathf.RoundToInt((float)num4 * num2);
-			AddExp(num4);
+			float expShare = 0.6f - Mathf.Clamp(gameLevel * 0.03f, 0f, 0.5f);
+			int exp = Mathf.RoundToInt(targetExp * expShare);
+			exp += Mathf.RoundToInt(exp * bonusFactor);
+			AddExp(exp);
 		}
 
 		public void AddExp(int exp)
@@ -398,7 +398,7 @@ namespace ThrowIO
 				CharCamera.SetCharacter(active ? this : null);
 			}
 			skin.SetActive(active);
-			if ((bool)charController)
+			if (charController)
 			{
 				charController.enabled = active;
 			}
@@ -515,18 +515,18 @@ namespace ThrowIO
 
 		public void ApplyHit(int toCharViewId, short damage, bool poisonAttack, bool candyPoisonAttack, bool isCritical)
 		{
-			PhotonView photonView = PhotonView.Find(toCharViewId);
-			if (photonView != null)
+			PhotonView targetView = PhotonView.Find(toCharViewId);
+			if (targetView != null)
 			{
-				Character component = photonView.GetComponent<Character>();
-				if (component != null)
+				Character target = targetView.GetComponent<Character>();
+				if (target != null)
 				{
 					if (isMine)
 					{
 						Core.Quests.Trigger(QuestType.q_make_n_hits, 1);
 					}
-					component.ApplyDamage(damage, this, isCritical, poisonAttack, candyPoisonAttack, false);
-					GameCore.AddHit(this.photonView.viewID);
+					target.ApplyDamage(damage, this, isCritical, poisonAttack, candyPoisonAttack, false);
+					GameCore.AddHit(photonView.viewID);
 				}
 				else
 				{
@@ -623,18 +623,18 @@ namespace ThrowIO
 		[PunRPC]
 		private void RpcCountKillFor(int killerViewId, bool isCriticalDamage)
 		{
-			PhotonView photonView = PhotonView.Find(killerViewId);
-			if (photonView != null)
+			PhotonView killerView = PhotonView.Find(killerViewId);
+			if (killerView != null)
 			{
-				Character component = photonView.GetComponent<Character>();
-				if (component != null)
+				Character killer = killerView.GetComponent<Character>();
+				if (killer != null)
 				{
-					component.addKill();
-					component.AddKillExp(gameLevel);
+					killer.addKill();
+					killer.AddKillExp(gameLevel);
 					addDeath();
 					if (onKill != null)
 					{
-						onKill(component, this);
+						onKill(killer, this);
 					}
 				}
 			}
@@ -647,11 +647,11 @@ namespace ThrowIO
 				onChangeHealth(health, maxHealth, armor, maxArmor);
 			}
 			GameObject[] healthObjects = playerUI.healthObjects;
-			foreach (GameObject gameObject in healthObjects)
+			foreach (GameObject healthObject in healthObjects)
 			{
-				gameObject.SetActive(false);
+				healthObject.SetActive(false);
 			}
-			for (int j = 0; j < (int)health && j < healthObjects.Length; j++)
+			for (int j = 0; j < health && j < healthObjects.Length; j++)
 			{
 				healthObjects[j].SetActive(true);
 			}
@@ -826,8 +826,7 @@ namespace ThrowIO
 					// follows the level's chosen facing and not the world's z axis.
 					Quaternion to = Quaternion.LookRotation(forwardDirection.TransformDirection(localMoveInput).normalized);
 					t.rotation = Quaternion.RotateTowards(t.rotation, to, deltaTime * 540f);
-					float num = moveSpeed;
-					velocity = t.forward * num;
+					velocity = t.forward * moveSpeed;
 				}
 				else
 				{
@@ -873,20 +872,20 @@ namespace ThrowIO
 
 		private void updateCloudParticles(float deltaTime)
 		{
-			bool flag = true;
-			float num = Vector2.SignedAngle(input.Move, Vector2.up);
+			bool emit = true;
+			float moveAngle = Vector2.SignedAngle(input.Move, Vector2.up);
 			// Clouds show only in the first 0.3 s after starting to move or after a turn of more
 			// than 50 degrees, emitted at most every 0.07 s.
-			if (Mathf.Approximately(velocity.magnitude, 0f) || Mathf.Abs(num - prevAngle) > 50f)
+			if (Mathf.Approximately(velocity.magnitude, 0f) || Mathf.Abs(moveAngle - prevAngle) > 50f)
 			{
-				flag = false;
+				emit = false;
 				nonZeroVelocityTimer = 0f;
 			}
 			prevVelocity = velocity.magnitude;
-			prevAngle = num;
+			prevAngle = moveAngle;
 			nonZeroVelocityTimer += deltaTime;
 			cloudParticlesTimer += deltaTime;
-			if (nonZeroVelocityTimer < 0.3f && flag && cloudParticlesTimer > 0.07f)
+			if (nonZeroVelocityTimer < 0.3f && emit && cloudParticlesTimer > 0.07f)
 			{
 				cloudParticles.Emit(1);
 				cloudParticlesTimer = 0f;
@@ -941,46 +940,46 @@ namespace ThrowIO
 
 		private void checkPoints()
 		{
-			float c = scaleFactor;
-			int num = 0;
+			float radius = scaleFactor;
+			int ring = 0;
 			// The pickup search walks outward from an integer cell near the character, one ring
 			// per pass, and stops after the first ring that has no point within scaleFactor;
 			// larger characters therefore collect from a wider radius.
-			int num2 = (int)t.position.x + (int)t.position.x % 2;
-			int num3 = (int)t.position.z + (int)t.position.z % 2;
-			bool flag;
+			int originX = (int)t.position.x + (int)t.position.x % 2;
+			int originZ = (int)t.position.z + (int)t.position.z % 2;
+			bool found;
 			do
 			{
-				flag = false;
-				// Each pass visits the column at x offset num and the row at z offset num,
-				// covering the new L-shaped edge of the square; the num > 0 check keeps the corner
-				// at num == 0 from being visited twice.
-				for (int i = 0; i <= num; i++)
+				found = false;
+				// Each pass visits the column at x offset ring and the row at z offset ring,
+				// covering the new L-shaped edge of the square; the ring > 0 check keeps the corner
+				// at ring == 0 from being visited twice.
+				for (int i = 0; i <= ring; i++)
 				{
-					int num4 = num2 + num;
-					int num5 = num3 + i;
-					if (Utils.CheckPlanarDistance(num4, num5, t.position.x, t.position.z, c))
+					int columnX = originX + ring;
+					int columnZ = originZ + i;
+					if (Utils.CheckPlanarDistance(columnX, columnZ, t.position.x, t.position.z, radius))
 					{
-						flag = true;
-						checkPoint(num4, num5);
+						found = true;
+						checkPoint(columnX, columnZ);
 					}
-					if (num > 0)
+					if (ring > 0)
 					{
-						int num6 = num2 + i;
-						int num7 = num3 + num;
-						if (Utils.CheckPlanarDistance(num6, num7, t.position.x, t.position.z, c))
+						int rowX = originX + i;
+						int rowZ = originZ + ring;
+						if (Utils.CheckPlanarDistance(rowX, rowZ, t.position.x, t.position.z, radius))
 						{
-							flag = true;
-							checkPoint(num6, num7);
+							found = true;
+							checkPoint(rowX, rowZ);
 						}
 					}
 				}
-				if (flag)
+				if (found)
 				{
-					num++;
+					ring++;
 				}
 			}
-			while (flag);
+			while (found);
 		}
 
 		private void checkPoint(int x, int z)
@@ -1006,8 +1005,8 @@ namespace ThrowIO
 
 		private void syncPosition(float deltaTime)
 		{
-			Vector3 vector = Vector3.MoveTowards(t.position, syncedPosition, moveSpeed * deltaTime);
-			Vector3 vector2 = vector - t.position;
+			Vector3 nextPosition = Vector3.MoveTowards(t.position, syncedPosition, moveSpeed * deltaTime);
+			Vector3 step = nextPosition - t.position;
 			// Remote characters that are more than 3 units from the synced spot jump there; closer
 			// ones move toward it at moveSpeed.
 			if (!Utils.CheckPlanarDistance(t.position, syncedPosition, 3f))
@@ -1016,19 +1015,19 @@ namespace ThrowIO
 			}
 			else
 			{
-				rb.MovePosition(vector);
+				rb.MovePosition(nextPosition);
 			}
-			if (vector2 != Vector3.zero)
+			if (step != Vector3.zero)
 			{
-				Quaternion to = Quaternion.LookRotation(vector2);
+				Quaternion to = Quaternion.LookRotation(step);
 				t.rotation = Quaternion.RotateTowards(t.rotation, to, deltaTime * 540f);
 			}
 			else
 			{
 				Vector3 eulerAngles = t.eulerAngles;
 				eulerAngles.y = syncedRotationY;
-				Quaternion to2 = Quaternion.Euler(eulerAngles);
-				t.rotation = Quaternion.RotateTowards(t.rotation, to2, deltaTime * 540f);
+				Quaternion syncedRotation = Quaternion.Euler(eulerAngles);
+				t.rotation = Quaternion.RotateTowards(t.rotation, syncedRotation, deltaTime * 540f);
 			}
 		}
 
@@ -1055,7 +1054,7 @@ namespace ThrowIO
 		{
 			// The counter counts the kills that follow the first one within 6 s: 1 means a double
 			// kill, 2 a triple kill, 3 a mega kill, and 4 or more a butcher.
-			if (Time.time - lastKillTime <= 6f)
+			if (Time.time - lastKillTime <= killStreakTime)
 			{
 				killStreakCounter++;
 			}
@@ -1165,18 +1164,18 @@ namespace ThrowIO
 		private void OnCollisionEnter(Collision collision)
 		{
 			Collider collider = collision.collider;
-			if (!(collider.tag != "Player"))
+			if (collider.tag == "Player")
 			{
-				Character component = collider.GetComponent<Character>();
-				if (!(component == null) && !component.isDead && !isDead)
+				Character other = collider.GetComponent<Character>();
+				if (other != null && !other.isDead && !isDead)
 				{
 					// Both characters are pushed apart along the line through their midpoint, each
 					// with its own collisionForce.
-					Vector3 vector = (t.position + component.t.position) / 2f;
-					Vector3 normalized = (t.position - vector).normalized;
-					Vector3 normalized2 = (component.t.position - vector).normalized;
-					collisionVelocity = normalized * collisionForce;
-					component.collisionVelocity = normalized2 * component.collisionForce;
+					Vector3 midpoint = (t.position + other.t.position) / 2f;
+					Vector3 pushDirection = (t.position - midpoint).normalized;
+					Vector3 otherPushDirection = (other.t.position - midpoint).normalized;
+					collisionVelocity = pushDirection * collisionForce;
+					other.collisionVelocity = otherPushDirection * other.collisionForce;
 				}
 			}
 		}
