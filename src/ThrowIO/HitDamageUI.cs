@@ -107,8 +107,7 @@ namespace ThrowIO
 
 		private void OnDisable()
 		{
-			TextObject[] array = textObjects;
-			foreach (TextObject textObject in array)
+			foreach (TextObject textObject in textObjects)
 			{
 				if (textObject.enabled)
 				{
@@ -119,8 +118,7 @@ namespace ThrowIO
 
 		private void Update()
 		{
-			TextObject[] array = textObjects;
-			foreach (TextObject textObject in array)
+			foreach (TextObject textObject in textObjects)
 			{
 				if (textObject.enabled)
 				{
@@ -128,7 +126,7 @@ namespace ThrowIO
 				}
 			}
 			RectTransform rectTransform = base.transform as RectTransform;
-			screenFactor = (float)Screen.width / rectTransform.rect.width;
+			screenFactor = Screen.width / rectTransform.rect.width;
 		}
 
 		private void initialize()
@@ -140,9 +138,9 @@ namespace ThrowIO
 			textObjects[0].initialize(textTemplate);
 			for (int i = 1; i < textObjects.Length; i++)
 			{
-				Transform transform = Object.Instantiate(textTemplate.transform.parent, base.transform);
+				Transform copy = Object.Instantiate(textTemplate.transform.parent, base.transform);
 				textObjects[i] = new TextObject();
-				textObjects[i].initialize(transform.GetComponentInChildren<Text>());
+				textObjects[i].initialize(copy.GetComponentInChildren<Text>());
 			}
 		}
 
@@ -154,19 +152,17 @@ namespace ThrowIO
 
 		private void showDamage(int damage, bool isCritical, Vector3 worldPosition)
 		{
-			string str = StringsCache.GetNumber(damage);
-			findField(str, isCritical ? criticalDamageColor : damageColor, worldPosition);
+			findField(StringsCache.GetNumber(damage), isCritical ? criticalDamageColor : damageColor, worldPosition);
 		}
 
-		private void findField(string str, Color color, Vector3 worldPosition)
+		private void findField(string text, Color color, Vector3 worldPosition)
 		{
-			TextObject[] array = textObjects;
-			foreach (TextObject textObject in array)
+			foreach (TextObject textObject in textObjects)
 			{
 				// Takes the first free entry; with all 20 busy the hit shows no number.
 				if (!textObject.enabled)
 				{
-					textObject.show(str, color, worldPosition);
+					textObject.show(text, color, worldPosition);
 					break;
 				}
 			}
