@@ -62,9 +62,9 @@ namespace ThrowIO
 			streakField.enabled = true;
 			// The streak_by format takes the streak name, player name and hex RGB color as
 			// arguments 0, 1 and 2.
-			string str = Core.Localization.Get(Core.GameSettings.KillEffects.GetKey(type));
+			string streakName = Core.Localization.Get(Core.GameSettings.KillEffects.GetKey(type));
 			Color color = Core.GameSettings.KillEffects.GetColor(type);
-			streakField.text = string.Format(Core.Localization.Get("streak_by"), str, name, ColorUtility.ToHtmlStringRGB(color));
+			streakField.text = string.Format(Core.Localization.Get("streak_by"), streakName, name, ColorUtility.ToHtmlStringRGB(color));
 			base.gameObject.SetActive(value: false);
 			base.gameObject.SetActive(value: true);
 		}

@@ -18,10 +18,9 @@ namespace ThrowIO
 		/// </summary>
 		private void OnEnable()
 		{
-			KillActionItemUI[] array = items;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < items.Length; i++)
 			{
-				array[i].gameObject.SetActive(value: false);
+				items[i].gameObject.SetActive(value: false);
 			}
 		}
 
