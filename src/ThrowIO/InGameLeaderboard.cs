@@ -59,7 +59,7 @@ namespace ThrowIO
                     // A country code of 0 falls back to one derived from the device language.
                     item.SetInfo(player.PlayerName, i + 1, 
                         player.Score, 
-                        Core.Auth.PlayFabUserCounryCode == 0 ? Application.systemLanguage.ToCountryCode().ToString() : Core.Auth.PlayFabUserCounryCode.ToString(),
+                        Core.Auth.PlayFabUserCounryCode == 0 ? Application.systemLanguage.ToCountryCode() : Core.Auth.PlayFabUserCounryCode.ToString(),
                         player.IsMine);
                     item.Show();
 
@@ -76,7 +76,7 @@ namespace ThrowIO
                     {
                         playerItem.SetInfo(player.PlayerName, i + 1,
                         player.Score,
-                        Core.Auth.PlayFabUserCounryCode == 0 ? Application.systemLanguage.ToCountryCode().ToString() 
+                        Core.Auth.PlayFabUserCounryCode == 0 ? Application.systemLanguage.ToCountryCode() 
                         : Core.Auth.PlayFabUserCounryCode.ToString(),
                         true);
 

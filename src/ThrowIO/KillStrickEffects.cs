@@ -31,10 +31,10 @@ namespace ThrowIO
 		{
 			// Deactivating before setting the text restarts the banner even if the previous one is
 			// still showing.
-			parentObject.gameObject.SetActive(value: false);
+			parentObject.SetActive(value: false);
 			textField.text = text;
 			textField.color = color;
-			parentObject.gameObject.SetActive(value: true);
+			parentObject.SetActive(value: true);
 			anim.Play();
 		}
 	}
