@@ -108,7 +108,7 @@ namespace ThrowIO
 
                 PhotonNetwork.JoinRandomRoom(
                     expectedCustomRoomProperties, 
-                    (byte)10
+                    10
                 );
 
                 // Gives the random join four seconds; roomJoined is set by OnJoinedRoom, and if it
