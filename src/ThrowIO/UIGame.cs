@@ -86,10 +86,10 @@ namespace ThrowIO {
             // hidden.
             this.playerDataUIs = new List<PlayerDataUI> ();
             for ( int i = 0; i < 10; i++ ) {
-                PlayerDataUI obj = Instantiate<PlayerDataUI> ( this.playerDataTemplate, playerDataTemplate.transform.parent );
-                obj.transform.localScale = Vector3.one;
-                playerDataUIs.Add ( obj );
-                obj.gameObject.SetActive ( false );
+                PlayerDataUI playerUI = Instantiate<PlayerDataUI> ( this.playerDataTemplate, playerDataTemplate.transform.parent );
+                playerUI.transform.localScale = Vector3.one;
+                playerDataUIs.Add ( playerUI );
+                playerUI.gameObject.SetActive ( false );
             }
             this.playerDataTemplate.gameObject.SetActive ( false );
         }

@@ -18,14 +18,14 @@ namespace ThrowIO
       //randomly get from range of weights
       int rand = Random.Range(0, totalWeight);
       int i = 0;
-      foreach (T o in list)
+      foreach (T item in list)
       {
-        for (int j = i; j < o.GetWeight() + i; j++)
+        for (int j = i; j < item.GetWeight() + i; j++)
         {
           if (j >= rand)
-            return o;
+            return item;
         }
-        i += o.GetWeight();
+        i += item.GetWeight();
       }
       // Reached only when every weight is zero or negative.
       return list.First();
