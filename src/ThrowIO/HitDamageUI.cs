@@ -15,7 +15,7 @@ namespace ThrowIO
 
 			private Text textField;
 
-			private Animation animator;
+			private Animation anim;
 
 			private RectTransform parentRt;
 
@@ -27,11 +27,11 @@ namespace ThrowIO
 			{
 				this.textField = textField;
 				textField.enabled = false;
-				animator = textField.GetComponent<Animation>();
+				anim = textField.GetComponent<Animation>();
 				parentRt = (textField.transform.parent as RectTransform);
-				if (animator.isPlaying)
+				if (anim.isPlaying)
 				{
-					animator.Stop();
+					anim.Stop();
 				}
 			}
 
@@ -46,9 +46,9 @@ namespace ThrowIO
 				textField.color = color;
 				timer = 0f;
 				// Playing only when idle keeps a reused entry from restarting its animation.
-				if (!animator.isPlaying)
+				if (!anim.isPlaying)
 				{
-					animator.Play();
+					anim.Play();
 				}
 			}
 
@@ -72,9 +72,9 @@ namespace ThrowIO
 			public void Disable()
 			{
 				enabled = false;
-				if (animator.isPlaying)
+				if (anim.isPlaying)
 				{
-					animator.Stop();
+					anim.Stop();
 				}
 				textField.enabled = false;
 			}
