@@ -23,16 +23,16 @@ namespace ThrowIO
 		[SerializeField]
 		private Text streakField;
 
-		public void Show(string name1, string name2, int weaponId)
+		public void Show(string killerName, string victimName, int weaponId)
 		{
 			// Names longer than 15 characters are cut to the first 15.
-			if (name1.Length > maxNameLength)
+			if (killerName.Length > maxNameLength)
 			{
-				name1 = name1.Substring(0, maxNameLength);
+				killerName = killerName.Substring(0, maxNameLength);
 			}
-			if (name2.Length > maxNameLength)
+			if (victimName.Length > maxNameLength)
 			{
-				name2 = name2.Substring(0, maxNameLength);
+				victimName = victimName.Substring(0, maxNameLength);
 			}
 			// Moving to first sibling puts the newest entry at the top of the layout.
 			base.transform.SetAsFirstSibling();
@@ -40,8 +40,8 @@ namespace ThrowIO
 			nameField2.enabled = true;
 			weaponImage.enabled = true;
 			streakField.enabled = false;
-			nameField1.text = name1;
-			nameField2.text = name2;
+			nameField1.text = killerName;
+			nameField2.text = victimName;
 			weaponImage.sprite = Core.WeaponsData.GetView(weaponId).icon;
 			// Toggling off and on restarts the row's enable-driven effects even when it is already
 			// active.

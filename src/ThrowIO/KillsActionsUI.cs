@@ -24,10 +24,10 @@ namespace ThrowIO
 			}
 		}
 
-		public void Show(string name1, string name2, int weaponId)
+		public void Show(string killerName, string victimName, int weaponId)
 		{
 			// An empty items array makes the modulo divide by zero and throws.
-			items[currentItemIndex % items.Length].Show(name1, name2, weaponId);
+			items[currentItemIndex % items.Length].Show(killerName, victimName, weaponId);
 			currentItemIndex++;
 		}
 
